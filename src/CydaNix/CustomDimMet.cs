@@ -1,0 +1,16 @@
+/*
+ * Pairs a custom dimension or metric name with its slot index.
+ */
+using UnityEngine;
+using CydaNix;
+
+namespace CydaNix{
+	public struct CustomDimMet{
+		public string Key;
+		public int Index;
+		public CustomDimMet(string k, int i){
+			Key = k;
+			Index = i;
+		}
+	}	
+}

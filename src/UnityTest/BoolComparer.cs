@@ -1,0 +1,13 @@
+/*
+ * Checks that two bool values are equal.
+ */
+namespace UnityTest
+{
+    public class BoolComparer : ComparerBaseGeneric<bool>
+    {
+        protected override bool Compare( bool a, bool b )
+        {
+            return a == b;
+        }
+    }
+}
