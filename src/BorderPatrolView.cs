@@ -99,6 +99,11 @@ public class BorderPatrolView : AStarController {
 			Model.StartDeportation();
 		}
 	}
+
+	public void OnTriggerEnter(Collider other) {
+		if (other.tag == "Player")
+			StartDeportation();
+	}
 	
 	public void FixedUpdate() {
 

@@ -47,11 +47,13 @@ public class GameMasterView : GameStatusListenerMono, IGameMasterView
 	public void OnEnable()
 	{
 		SetupGameStatusListener(_model);
+		CityTrigger.OnEndTutorial += _model.StopTutorial;
 	}
 	
 	public void OnDisable()
 	{
 		TearDownGameStatusListener();
+		CityTrigger.OnEndTutorial -= _model.StopTutorial;
 	}
 	
 	private void SetUI()

@@ -1,0 +1,33 @@
+// Starts the game as the example does, in a fresh persistent folder, and plays script lines.
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public sealed class Scene : IDisposable
+{
+	readonly string folder = Path.Combine(Path.GetTempPath(), "glider-test-" + Guid.NewGuid().ToString("N"));
+	public readonly StringWriter Output = new StringWriter();
+
+	public Scene()
+	{
+		ScriptPlayer.Output = Output;
+		GameHost.Start(folder);
+	}
+
+	public IGameMasterModel Model { get { return GameHost.Model; } }
+
+	public void Play(params string[] lines)
+	{
+		foreach (string line in lines)
+			ScriptPlayer.Execute(line);
+	}
+
+	public void Dispose()
+	{
+		GameHost.Stop();
+		Directory.Delete(folder, true);
+	}
+}
