@@ -26,6 +26,9 @@ public static class SceneBuilder
 	/// <summary>Builds the scene and activates it; the first frame (GameMasterView.Start) is the host's.</summary>
 	public static void Build()
 	{
+		// Templates of an earlier scene (Host.Clear destroyed them) are not reused.
+		shot = null;
+		itemIcon = null;
 		GameObject desertPrefab = BuildDesertPrefab();
 		GameObject gliderPrefab = BuildGliderPrefab();
 		GameObject tutorialPrefab = BuildTutorialPrefab();
@@ -52,7 +55,6 @@ public static class SceneBuilder
 		mainCamera.transform.rotation = Quaternion.Euler(55f, 0f, 0f);
 
 		backgrounds = Root("Backgrounds");
-		GameObject skyBox = Child(backgrounds, "SkyBox", false);
 
 		GameObject canvas = Root("Canvas", true);
 		canvas.AddComponent<Canvas>();
@@ -67,7 +69,7 @@ public static class SceneBuilder
 		gmv.tabletUI = canvas;
 		gmv.phoneUI = phoneCanvas;
 
-		BuildScreens(canvas, skyBox);
+		BuildScreens(canvas);
 
 		scripts.SetActive(true);
 		mainCamera.SetActive(true);
@@ -79,22 +81,16 @@ public static class SceneBuilder
 
 	// ======================================================================================= UI
 
-	static void BuildScreens(GameObject canvas, GameObject skyBox)
+	static void BuildScreens(GameObject canvas)
 	{
-		GameObject fader = Panel(canvas, "ScreenFader");
-		ScreenFader screenFader = fader.AddComponent<ScreenFader>();
-		screenFader.image = fader.AddComponent<Image>();
-		screenFader.image.color = new Color(0f, 0f, 0f, 0f);
-
-		BuildTooltip(canvas);
 		InventoryScreen inventoryScreen = BuildInventoryScreen(canvas);
 		BuildDesertUI(canvas);
 		BuildCityView(canvas, inventoryScreen);
 		BuildEventScreen(canvas, inventoryScreen);
-		BuildGameOverScreen(canvas, skyBox);
-		BuildIntroScreen(canvas, skyBox);
-		BuildDeportationScreen(canvas, skyBox);
-		BuildEndGameView(canvas, skyBox);
+		BuildGameOverScreen(canvas);
+		BuildIntroScreen(canvas);
+		BuildDeportationScreen(canvas);
+		BuildEndGameView(canvas);
 		BuildEndScreen(canvas);
 		BuildGliderUIScreen(canvas);
 
@@ -117,6 +113,13 @@ public static class SceneBuilder
 		creditsPanel.scrollRect = credits.AddComponent<ScrollRect>();
 		creditsPanel.scrollAmount = 0.002f;
 		Label(credits, "Text", "Credits");
+
+		// Drawn on top of the screens: the tooltip, then the fader over everything.
+		BuildTooltip(canvas);
+		GameObject fader = Panel(canvas, "ScreenFader");
+		ScreenFader screenFader = fader.AddComponent<ScreenFader>();
+		screenFader.image = fader.AddComponent<Image>();
+		screenFader.image.color = new Color(0f, 0f, 0f, 0f);
 	}
 
 	static void BuildDesertUI(GameObject canvas)
@@ -234,18 +237,18 @@ public static class SceneBuilder
 		events.eventInventory = BuildInventory(container, "EventInventory", Inventory.InventoryType.EVENT, 1, 4);
 	}
 
-	static void BuildGameOverScreen(GameObject canvas, GameObject skyBox)
+	static void BuildGameOverScreen(GameObject canvas)
 	{
 		GameObject screen = ScreenPanel(canvas, "GameOverScreen");
 		GameOverScreen gameOver = screen.AddComponent<GameOverScreen>();
 		gameOver.textField = Label(screen, "Text", "");
 		gameOver.backgrounds = Backgrounds("GameOverBackground", DesertTypes);
-		gameOver.skyBox = skyBox;
+		gameOver.skyBox = Child(backgrounds, "GameOverSkyBox", false);
 		gameOver.myAudio = Clip();
 		Btn(screen, "MainMenuButton", "Continue");
 	}
 
-	static void BuildIntroScreen(GameObject canvas, GameObject skyBox)
+	static void BuildIntroScreen(GameObject canvas)
 	{
 		GameObject screen = ScreenPanel(canvas, "IntroScreen");
 		IntroScreen intro = screen.AddComponent<IntroScreen>();
@@ -260,20 +263,20 @@ public static class SceneBuilder
 			Label(intro.UIs[i], "Text", "Intro " + (i + 1));
 			Btn(intro.UIs[i], "NextButton", "Next");
 		}
-		intro.skyBox = skyBox;
+		intro.skyBox = Child(backgrounds, "IntroSkyBox", false);
 	}
 
-	static void BuildDeportationScreen(GameObject canvas, GameObject skyBox)
+	static void BuildDeportationScreen(GameObject canvas)
 	{
 		GameObject screen = ScreenPanel(canvas, "DeportationScreen");
 		DeportationScreen deportation = screen.AddComponent<DeportationScreen>();
 		deportation.backgrounds = Backgrounds("DeportationBackground", DesertTypes);
 		deportation.borderControl = Child(backgrounds, "BorderControl", false);
-		deportation.skyBox = skyBox;
+		deportation.skyBox = Child(backgrounds, "DeportationSkyBox", false);
 		Btn(screen, "ContinueButton", "Continue");
 	}
 
-	static void BuildEndGameView(GameObject canvas, GameObject skyBox)
+	static void BuildEndGameView(GameObject canvas)
 	{
 		const int panels = 12;
 		GameObject screen = ScreenPanel(canvas, "EndGameView");
@@ -291,7 +294,7 @@ public static class SceneBuilder
 			Label(scroll, "Text", "Ending " + i);
 		}
 		end.scrollAmount = 0.3f;
-		end.skyBox = skyBox;
+		end.skyBox = Child(backgrounds, "EndSkyBox", false);
 		GameObject icons = Panel(screen, "Influences");
 		string[] names = System.Enum.GetNames(typeof(EndGameModel.InfluenceIcons));
 		end.influenceIcons = new GameObject[names.Length];
@@ -471,6 +474,7 @@ public static class SceneBuilder
 		controller.height = 2f;
 		DesertPlayerController control = player.AddComponent<DesertPlayerController>();
 		control.myAnimation = player.AddComponent<Animator>();
+		control.nextWaypointDistance = 1f;
 		control.gliderTransform = glider.transform;
 		control.gliderAnimation = gliderAnimation;
 		control.gliderStartPos = new Vector3(-5f, 0f, 0f);
@@ -551,7 +555,8 @@ public static class SceneBuilder
 	static GameObject EventSite(string name)
 	{
 		GameObject site = Prefab(name);
-		Box(site, new Vector3(0f, 2f, 0f), new Vector3(6f, 4f, 6f), true);
+		// Flat, so a tap on the site reaches the ground next to it.
+		Box(site, new Vector3(0f, 0.5f, 0f), new Vector3(10f, 1f, 10f), true);
 		DesertEventTrigger trigger = site.AddComponent<DesertEventTrigger>();
 		trigger.myGameObject = site;
 		trigger.myAudio = Clip();
@@ -561,9 +566,7 @@ public static class SceneBuilder
 	static GameObject HiddenItemPrefab()
 	{
 		GameObject cache = Prefab("HiddenItem");
-		SphereCollider collider = cache.AddComponent<SphereCollider>();
-		collider.isTrigger = true;
-		collider.radius = 3f;
+		Box(cache, new Vector3(0f, 0.5f, 0f), new Vector3(10f, 1f, 10f), true);
 		HiddenItem item = cache.AddComponent<HiddenItem>();
 		item.myAudio = Clip();
 		item.allParticles = new ParticleSystem[] { Child(cache, "Sparkle").AddComponent<ParticleSystem>() };
@@ -575,7 +578,7 @@ public static class SceneBuilder
 	{
 		GameObject cloud = Prefab(name);
 		cloud.tag = "Cloud";
-		Box(cloud, new Vector3(0f, 2f, 0f), new Vector3(8f, 4f, 8f), true);
+		Box(cloud, new Vector3(0f, 0.5f, 0f), new Vector3(8f, 1f, 8f), true);
 		cloud.AddComponent<CloudMovement>();
 		GameObject body = Child(cloud, "CS_Cloud");
 		body.transform.localPosition = new Vector3(0f, 20f, 0f);
@@ -602,11 +605,9 @@ public static class SceneBuilder
 		harvester.callHelpAudio = Clip();
 		harvester.vortexParticle = Prefab("Vortex");
 		harvester.harvestParticles = Child(drone, "HarvestParticles", false);
+		// Drones hover 5 units up; their reach goes down to the ground.
 		GameObject danger = Child(drone, "Danger");
-		SphereCollider dangerZone = danger.AddComponent<SphereCollider>();
-		dangerZone.isTrigger = true;
-		dangerZone.radius = 2f;
-		dangerZone.center = new Vector3(0f, 1f, 0f);
+		Box(danger, new Vector3(0f, -2f, 0f), new Vector3(4f, 10f, 4f), true);
 		danger.AddComponent<HarvesterCollision>();
 		return drone;
 	}
@@ -618,10 +619,7 @@ public static class SceneBuilder
 		patrol.speed = 300f;
 		patrol.modelTransform = drone.transform.Find("GraphicParent");
 		// The patrol's reach: a player inside it is deported.
-		SphereCollider reach = drone.AddComponent<SphereCollider>();
-		reach.isTrigger = true;
-		reach.radius = 4f;
-		reach.center = new Vector3(0f, 1f, 0f);
+		Box(drone, new Vector3(0f, -2f, 0f), new Vector3(8f, 10f, 8f), true);
 		return drone;
 	}
 
@@ -708,17 +706,22 @@ public static class SceneBuilder
 	static GameObject GliderMap(string name)
 	{
 		GameObject map = Prefab(name);
-		for (int i = 0; i < 6; i++)
+		// The glider starts at (0, 10, 0) heading +z, straight into the first cloud.
+		Vector3[] clouds = {
+			new Vector3(0f, 10f, 60f), new Vector3(-40f, 10f, 100f), new Vector3(40f, 10f, 100f),
+			new Vector3(-90f, 10f, 30f), new Vector3(90f, 10f, 30f), new Vector3(0f, 10f, 150f)
+		};
+		for (int i = 0; i < clouds.Length; i++)
 		{
 			GameObject cloud = Child(map, "Cloud" + i);
 			cloud.tag = "Cloud";
-			cloud.transform.localPosition = new Vector3(-100f + 40f * i, 10f, 30f + 25f * (i % 3));
+			cloud.transform.localPosition = clouds[i];
 			CloudBody(cloud, 6);
 			Box(cloud, Vector3.zero, new Vector3(8f, 4f, 8f), true);
 		}
 
 		GameObject tunnel = Child(map, "WindTunnel");
-		tunnel.transform.localPosition = new Vector3(0f, 10f, -60f);
+		tunnel.transform.localPosition = new Vector3(60f, 10f, 0f);
 		Box(tunnel, Vector3.zero, new Vector3(20f, 20f, 40f), true);
 		tunnel.AddComponent<WindTunnel>().windForce = 20f;
 

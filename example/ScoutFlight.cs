@@ -48,7 +48,7 @@ public class ScoutFlight : MonoBehaviour
 		flown += Time.deltaTime;
 		float angle = flown / flightTime * 2f * Mathf.PI;
 		transform.position = party.position;
-		body.position = party.position + new Vector3(Mathf.Cos(angle) * radius, 5f, Mathf.Sin(angle) * radius);
+		body.position = party.position + new Vector3(Mathf.Cos(angle) * radius, 1f, Mathf.Sin(angle) * radius);
 		if (flown >= flightTime)
 		{
 			flown = -1f;

@@ -1,5 +1,5 @@
 // Plays an input script against the running scene, one command a line ('#' starts a comment):
-//   wait S | click PATH METHOD [ARG] | model METHOD [ARG] | tap X Z | touch X Y [S] |
+//   wait S | click PATH METHOD [ARG] | model METHOD [ARG] | tap X Z (or tap PATH) | touch X Y [S] |
 //   drag PATH PATH | key K [S] | show [PATH]
 // PATH is names joined by '/' from a scene root, through active objects only. Each command is
 // echoed as "> line"; a failing command prints "error: ..." and the script goes on.
@@ -67,8 +67,14 @@ public static class ScriptPlayer
 				CallModel(words[1], Rest(line, 2));
 				break;
 			case "tap":
-				Need(words, 3);
-				Tap(Float(words[1]), Float(words[2]));
+				Need(words, 2);
+				if (words.Length == 2)
+				{
+					Vector3 at = Find(words[1]).transform.position;
+					Tap(at.x, at.z);
+				}
+				else
+					Tap(Float(words[1]), Float(words[2]));
 				break;
 			case "touch":
 				Need(words, 3);
@@ -156,7 +162,8 @@ public static class ScriptPlayer
 
 	/// <summary>
 	/// Calls the public instance method of that name whose single parameter ARG converts to (or
-	/// which takes none when there is no ARG). result is null for void methods.
+	/// which takes none when there is no ARG; a pointer handler gets a fresh PointerEventData).
+	/// result is null for void methods.
 	/// </summary>
 	static bool TryInvoke(object target, string method, string arg, out object result)
 	{
@@ -164,11 +171,25 @@ public static class ScriptPlayer
 		int count = arg == null ? 0 : 1;
 		foreach (MethodInfo m in target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance))
 		{
-			if (m.Name != method || m.GetParameters().Length != count)
+			ParameterInfo[] parameters = m.GetParameters();
+			if (m.Name != method)
 				continue;
-			object[] values = new object[count];
-			if (count == 1 && !TryConvert(arg, m.GetParameters()[0].ParameterType, out values[0]))
+			object[] values;
+			if (arg == null && parameters.Length == 1 && parameters[0].ParameterType == typeof(PointerEventData))
+			{
+				// A pointer handler (OnPointerClick...): the press is on the component's own object.
+				PointerEventData data = new PointerEventData(EventSystem.current);
+				data.pointerPress = target is Component ? ((Component)target).gameObject : null;
+				values = new object[] { data };
+			}
+			else if (parameters.Length != count)
 				continue;
+			else
+			{
+				values = new object[count];
+				if (count == 1 && !TryConvert(arg, parameters[0].ParameterType, out values[0]))
+					continue;
+			}
 			result = m.Invoke(target, values);
 			if (m.ReturnType == typeof(void))
 				result = null;
@@ -298,13 +319,21 @@ public static class ScriptPlayer
 			Show(t.GetChild(i).gameObject, depth + 1);
 	}
 
-	/// <summary>What a person sees of one object: its text, slider value and button state.</summary>
+	/// <summary>What a person sees of one object: where it is in the world, its text, the item an icon shows, slider value and button state.</summary>
 	static string Describe(GameObject go)
 	{
 		string s = "";
+		if (!(go.transform is RectTransform))
+		{
+			Vector3 p = go.transform.position;
+			s += string.Format(CultureInfo.InvariantCulture, " at ({0:0.#}, {1:0.#}, {2:0.#})", p.x, p.y, p.z);
+		}
 		Text text = go.GetComponent<Text>();
 		if (text != null && text.enabled && !string.IsNullOrEmpty(text.text))
 			s += " \"" + text.text.Replace("\r", "").Replace("\n", "\\n") + "\"";
+		ItemOnObject icon = go.GetComponent<ItemOnObject>();
+		if (icon != null && icon.item != null)
+			s += " item=\"" + icon.item.itemName + "\"";
 		Slider slider = go.GetComponent<Slider>();
 		if (slider != null)
 			s += " slider=" + slider.value.ToString("0.00", CultureInfo.InvariantCulture);

@@ -116,6 +116,13 @@ public class GenerateDesertModel
 	{
 		view.ResetOnDeportation();
 
+		// The old clouds are destroyed only at the end of the frame, but the game is saved within
+		// this frame; hidden, they are not recorded.
+		foreach (GameObject cloud in GameObject.FindGameObjectsWithTag("Cloud"))
+		{
+			cloud.SetActive(false);
+		}
+
 		PlaceClouds();
 	}
 
