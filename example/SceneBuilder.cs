@@ -114,6 +114,16 @@ public static class SceneBuilder
 		creditsPanel.scrollAmount = 0.002f;
 		Label(credits, "Text", "Credits");
 
+		// The main menu's logo animation, replayed every few seconds, and an info button whose text
+		// closes again at the next press anywhere.
+		GameObject menuAnimation = Panel(canvas, "MenuAnimation");
+		menuAnimation.AddComponent<Animation>();
+		menuAnimation.AddComponent<StartMenuAnimation>().waitingTime = 5f;
+		Button info = Btn(canvas, "Info", "?");
+		GameObject infoText = Label(info.gameObject, "InfoText", "Info").gameObject;
+		infoText.SetActive(false);
+		info.gameObject.AddComponent<ElseClickDeactivator>().objectToActivate = infoText;
+
 		// Drawn on top of the screens: the tooltip, then the fader over everything.
 		BuildTooltip(canvas);
 		GameObject fader = Panel(canvas, "ScreenFader");
@@ -483,6 +493,17 @@ public static class SceneBuilder
 		glider.transform.position = start + control.gliderStartPos;
 		amelia.transform.position = start + control.ameliaStartPos;
 
+		// Footprints: the walk clip's step events are played by WalkCycle.
+		FootstepGenerator steps = player.AddComponent<FootstepGenerator>();
+		steps.activation = true;
+		steps.footstep = FootprintPrefab();
+		steps.parentTransform = player.transform;
+		steps.leftFootTransform = Child(player, "LeftFoot").transform;
+		steps.leftFootTransform.localPosition = new Vector3(-0.2f, 0f, 0f);
+		steps.rightFootTransform = Child(player, "RightFoot").transform;
+		steps.rightFootTransform.localPosition = new Vector3(0.2f, 0f, 0f);
+		player.AddComponent<WalkCycle>();
+
 		// The scout bird circles the party; its child collider finds hidden items.
 		GameObject bird = Child(parent, "ScoutBird");
 		bird.transform.position = start;
@@ -497,6 +518,17 @@ public static class SceneBuilder
 		bird.AddComponent<ScoutBirdView>();
 		bird.AddComponent<ScoutFlight>().party = player.transform;
 		return player;
+	}
+
+	static GameObject FootprintPrefab()
+	{
+		GameObject print = Prefab("Footprint");
+		Footstep footstep = print.AddComponent<Footstep>();
+		footstep.quadRenderer = Child(print, "Quad").AddComponent<MeshRenderer>();
+		footstep.sphererenderer = Child(print, "Sphere").AddComponent<MeshRenderer>();
+		footstep.footmaterial = new Material();
+		footstep.spherematerial = new Material();
+		return print;
 	}
 
 	/// <summary>The glider's exchangeable parts: one object per mesh variant, the first shown.</summary>
@@ -654,7 +686,8 @@ public static class SceneBuilder
 		for (int i = 0; i < view.spawners.Length; i++)
 		{
 			view.spawners[i] = Child(game, "Spawner" + i).transform;
-			view.spawners[i].position = new Vector3(i % 2 == 0 ? -180f : 180f, 0f, i < 2 ? -180f : 180f);
+			// Drones appear 5 above a spawner: at y 9 their capsule (9..11) meets the glider flying at y 10.
+			view.spawners[i].position = new Vector3(i % 2 == 0 ? -180f : 180f, 4f, i < 2 ? -180f : 180f);
 		}
 		view.spawnRate = 10f;
 		view.scoutCount = 2;
@@ -699,6 +732,8 @@ public static class SceneBuilder
 		Box(model, Vector3.zero, new Vector3(4f, 1f, 3f), false);
 		GliderMeshes(model);
 		movement.net = Child(player, "Net").transform;
+		// The net reaches the whole height of a cloud's particles (CloudHarvest takes what it touches).
+		Box(movement.net.gameObject, Vector3.zero, new Vector3(6f, 40f, 4f), true);
 		return root;
 	}
 
@@ -716,7 +751,7 @@ public static class SceneBuilder
 			GameObject cloud = Child(map, "Cloud" + i);
 			cloud.tag = "Cloud";
 			cloud.transform.localPosition = clouds[i];
-			CloudBody(cloud, 6);
+			CloudBody(cloud, 100);
 			Box(cloud, Vector3.zero, new Vector3(8f, 4f, 8f), true);
 		}
 

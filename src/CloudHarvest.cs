@@ -3,10 +3,12 @@
  * lists the particles still in the cloud as (particle index, original size); drones sort and take
  * them through RemoveParticle, which shrinks the particle to nothing. While the glider (an object
  * tagged "Player", or a child of it such as its net) is inside the cloud, each physics step takes
- * the particle nearest to it and raises OnCloudCollision, which the water manager turns into water.
+ * every particle that its collider (the net: the bigger the net, the more it reaches) touches and
+ * raises OnCloudCollision for each, which the water manager turns into water.
  */
 using System;
 using System.Collections.Generic;
+using Edelweiss.CloudSystem;
 using UnityEngine;
 
 public class CloudHarvest : MonoBehaviour {
@@ -57,25 +59,20 @@ public class CloudHarvest : MonoBehaviour {
 		if (other.tag != "Player" && (parent == null || parent.tag != "Player"))
 			return;
 
+		// Every particle the glider's collider reaches is taken; a larger net reaches more.
+		Bounds reach = other.bounds;
 		List<KeyValuePair<int, Vector2>> particles = CloudParticles;
-		if (particles.Count == 0)
-			return;
+		for (int i = particles.Count - 1; i >= 0; i--) {
+			CloudParticle particle = GetCloud.ParticleAt (particles[i].Key);
+			Bounds bounds = new Bounds (transform.TransformPoint (particle.position), Vector3.one * particle.size.x);
+			if (!reach.Intersects (bounds))
+				continue;
 
-		int nearest = 0;
-		float nearestDistance = float.MaxValue;
-		for (int i = 0; i < particles.Count; i++) {
-			Vector3 position = transform.TransformPoint (GetCloud.ParticleAt (particles[i].Key).position);
-			float distance = (position - other.transform.position).sqrMagnitude;
-			if (distance < nearestDistance) {
-				nearest = i;
-				nearestDistance = distance;
-			}
+			RemoveParticle (particles[i]);
+
+			if (OnCloudCollision != null)
+				OnCloudCollision ();
 		}
-
-		RemoveParticle (particles[nearest]);
-
-		if (OnCloudCollision != null)
-			OnCloudCollision ();
 	}
 
 	//-------------------------------------------------------------------------------------------------------

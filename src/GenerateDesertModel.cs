@@ -3,8 +3,8 @@
  * row of 150-unit plates along x between a start and an end plate; it grows by one plate per
  * desert number. All choices come from the GenerationManager's hash, read at fixed inputs for the
  * plates and the wind, and at a running counter for every other spot, so loading a desert rebuilds
- * the same plates. Quest sites and hidden items are spread over the map in equal slots along x,
- * each on a spot free of obstacles and away from the player.
+ * the same plates. Quest sites and hidden items are spread over the map in equal slots along x.
+ * Every spot is free of obstacles; sites, hidden items and clouds are also away from the player.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -20,7 +20,7 @@ public class GenerateDesertModel
 
 	private const float PLATE_WIDTH = 150f;
 	private const float BORDER_MARGIN = 10f;
-	private const int SPOT_TRIES = 10;
+	private const int SPOT_TRIES = 30;
 
 	private IGameMasterModel gmm;
 	private GenerateDesertView view;
@@ -132,16 +132,12 @@ public class GenerateDesertModel
 	}
 
 	/// <summary>
-	/// A new spot inside MapBorders on every call.
+	/// A new spot inside MapBorders on every call, free of obstacles unless every try hit one.
 	/// </summary>
 	public Vector3 CalculateRandomPosition()
 	{
 		KeyValuePair<Vector2, Vector2> border = MapBorders;
-
-		float x = Mathf.Lerp(border.Key.x, border.Value.x, NextFraction());
-		float z = Mathf.Lerp(border.Key.y, border.Value.y, NextFraction());
-
-		return new Vector3(x, 0, z);
+		return Spot(border.Key.x, border.Value.x, false);
 	}
 
 	private void CreatePlates()
@@ -160,35 +156,40 @@ public class GenerateDesertModel
 
 	private void PlaceClouds()
 	{
+		KeyValuePair<Vector2, Vector2> border = MapBorders;
+
 		for (int i = 0; i < NumOfPlates; i++)
 		{
-			Vector3 position = CalculateRandomPosition();
-
-			for (int tries = 0; tries < SPOT_TRIES && !view.CheckCloudPlayerDistance(position); tries++)
-			{
-				position = CalculateRandomPosition();
-			}
-
-			view.PlaceClouds(position, NextHash(), WindDirection, MapBorders);
+			view.PlaceClouds(Spot(border.Key.x, border.Value.x, true), NextHash(), WindDirection, border);
 		}
 	}
 
 	/// <summary>
-	/// A spot in slot number slot of slots equal stretches along x, retried a few times until it
-	/// is free of obstacles and away from the player; after the last try it is taken as it is.
+	/// A spot in slot number slot of slots equal stretches along x.
 	/// </summary>
 	private Vector3 FreeSpot(int slot, int slots)
 	{
 		KeyValuePair<Vector2, Vector2> border = MapBorders;
 		float width = (border.Value.x - border.Key.x) / slots;
+
+		return Spot(border.Key.x + width * slot, border.Key.x + width * (slot + 1), true);
+	}
+
+	/// <summary>
+	/// A spot between minX and maxX over the map's depth, retried until it is free of obstacles
+	/// and, if awayFromPlayer, not next to the player; after the last try it is taken as it is.
+	/// </summary>
+	private Vector3 Spot(float minX, float maxX, bool awayFromPlayer)
+	{
+		KeyValuePair<Vector2, Vector2> border = MapBorders;
 		Vector3 position = Vector3.zero;
 
 		for (int tries = 0; tries < SPOT_TRIES; tries++)
 		{
-			position.x = border.Key.x + width * (slot + NextFraction());
+			position.x = Mathf.Lerp(minX, maxX, NextFraction());
 			position.z = Mathf.Lerp(border.Key.y, border.Value.y, NextFraction());
 
-			if (view.CheckObstacles(position) && view.CheckCloudPlayerDistance(position))
+			if (view.CheckObstacles(position) && (!awayFromPlayer || view.CheckCloudPlayerDistance(position)))
 				break;
 		}
 

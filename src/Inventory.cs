@@ -86,10 +86,14 @@ public class Inventory : MonoBehaviour, IDropHandler {
 	}
 
 	//-------------------------------------------------------------------------------------------------------
+	/// <summary>One change: InventoryChanged is raised once, when the inventory is empty.</summary>
 	public void deleteAllItems () {
 		for (int i = itemsInInventory.Count - 1; i >= 0; i--) {
-			RemoveItemAt (i);
+			RemoveItemAt (i, false);
 		}
+
+		if (InventoryChanged != null)
+			InventoryChanged ();
 	}
 
 	//-------------------------------------------------------------------------------------------------------
@@ -101,7 +105,7 @@ public class Inventory : MonoBehaviour, IDropHandler {
 			index = itemsInInventory.FindIndex (i => i.itemID == item.itemID);
 
 		if (index >= 0)
-			RemoveItemAt (index);
+			RemoveItemAt (index, true);
 	}
 
 	//-------------------------------------------------------------------------------------------------------
@@ -243,7 +247,7 @@ public class Inventory : MonoBehaviour, IDropHandler {
 	}
 
 	//-------------------------------------------------------------------------------------------------------
-	private void RemoveItemAt (int index) {
+	private void RemoveItemAt (int index, bool notify) {
 		Item item = itemsInInventory[index];
 		itemsInInventory.RemoveAt (index);
 
@@ -257,7 +261,7 @@ public class Inventory : MonoBehaviour, IDropHandler {
 		if (IsPlayerInventory ())
 			GetScripts.GetGameMasterModel ().StatsManager.CalculateInventoryImpact (this, item, false);
 
-		if (InventoryChanged != null)
+		if (notify && InventoryChanged != null)
 			InventoryChanged ();
 	}
 }

@@ -1,7 +1,8 @@
 /*
- * Sits on an item icon and shows the shared Tooltip panel for the icon's item: a tap shows it, a
- * second tap on the same icon hides it, and so does the icon being hidden or removed. isActive is
- * true while this icon owns the tooltip; the Tooltip clears it when another icon takes over.
+ * Sits on an item icon and shows the shared Tooltip panel for the icon's item over the icon: a tap
+ * shows it, a second tap on the same icon hides it, and so does the icon being hidden or removed.
+ * isActive is true while this icon owns the tooltip; the Tooltip clears it when another icon takes
+ * over.
  */
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -27,6 +28,8 @@ public class ShowTooltip : MonoBehaviour, IPointerClickHandler {
 
 		tooltip.item = itemOnObject.item;
 		tooltip.activateTooltip (this);
+		// Hiding moved the panel off screen; it shows up over the tapped icon.
+		tooltip.transform.position = transform.position;
 		isActive = true;
 	}
 

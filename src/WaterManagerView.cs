@@ -28,6 +28,7 @@ public class WaterManagerView : GameStatusListenerMono {
     public override void HandleGameStateAll(GameMasterModel.GameStates newState) {
         if (newState == GameMasterModel.GameStates.MAP) {
             isWasting = true;
+            UpdateWaterUse();
         }
         else {
             isWasting = false;
