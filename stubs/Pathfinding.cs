@@ -13,7 +13,6 @@ namespace Pathfinding
 	public class Path
 	{
 		public bool error;
-		public string errorLog = "";
 		public List<Vector3> vectorPath = new List<Vector3>();
 		public Vector3 startPoint;
 		public Vector3 endPoint;

@@ -14,8 +14,6 @@ namespace UnityEngine
 		public float orthographicSize = 5f;
 
 		public float aspect { get { return Screen.height > 0 ? Screen.width / (float)Screen.height : 1f; } }
-		public int pixelWidth { get { return Screen.width; } }
-		public int pixelHeight { get { return Screen.height; } }
 
 		/// <summary>The first enabled camera on a live object tagged "MainCamera", else null.</summary>
 		public static Camera main

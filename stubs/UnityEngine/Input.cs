@@ -7,11 +7,11 @@ namespace UnityEngine
 {
 	public static class Input
 	{
-		static bool pointerDown, pointerPressed, pointerReleased, pointerDownEdge, pointerUpEdge;
+		static bool pointerDown, pointerPressed, pointerReleased, pointerDownEdge;
 		static Vector3 pointerPosition;
 		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> pressed = new HashSet<KeyCode>(), released = new HashSet<KeyCode>();
-		static readonly HashSet<KeyCode> downEdges = new HashSet<KeyCode>(), upEdges = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> downEdges = new HashSet<KeyCode>();
 
 		/// <summary>Host side: the mouse button 0 / single touch is down or up at this screen position.</summary>
 		public static void SetPointer(bool down, Vector3 screenPosition)
@@ -32,25 +32,21 @@ namespace UnityEngine
 		internal static void BeginFrame()
 		{
 			pointerDownEdge = pointerPressed;
-			pointerUpEdge = pointerReleased;
 			pointerPressed = pointerReleased = false;
 			downEdges.Clear();
 			downEdges.UnionWith(pressed);
-			upEdges.Clear();
-			upEdges.UnionWith(released);
 			pressed.Clear();
 			released.Clear();
 		}
 
 		internal static void Reset()
 		{
-			pointerDown = pointerPressed = pointerReleased = pointerDownEdge = pointerUpEdge = false;
+			pointerDown = pointerPressed = pointerReleased = pointerDownEdge = false;
 			pointerPosition = Vector3.zero;
 			held.Clear();
 			pressed.Clear();
 			released.Clear();
 			downEdges.Clear();
-			upEdges.Clear();
 		}
 
 		public static Vector3 mousePosition { get { return pointerPosition; } }
@@ -67,11 +63,6 @@ namespace UnityEngine
 			return button == 0 && pointerDownEdge;
 		}
 
-		public static bool GetMouseButtonUp(int button)
-		{
-			return button == 0 && pointerUpEdge;
-		}
-
 		public static bool GetKey(KeyCode key)
 		{
 			return held.Contains(key);
@@ -82,10 +73,6 @@ namespace UnityEngine
 			return downEdges.Contains(key);
 		}
 
-		public static bool GetKeyUp(KeyCode key)
-		{
-			return upEdges.Contains(key);
-		}
 	}
 
 	/// <summary>Key codes (Unity's values) for the keys the game and the host use.</summary>

@@ -211,24 +211,6 @@ namespace UnityEngine
 			Changed();
 		}
 
-		public static void DeleteKey(string key)
-		{
-			Store s = Current;
-			s.strings.Remove(key);
-			s.ints.Remove(key);
-			s.floats.Remove(key);
-			Changed();
-		}
-
-		public static void DeleteAll()
-		{
-			Store s = Current;
-			s.strings.Clear();
-			s.ints.Clear();
-			s.floats.Clear();
-			Changed();
-		}
-
 		public static void Save() { }
 
 		internal static void Reload() { s_Store = null; }

@@ -74,10 +74,6 @@ namespace UnityEngine
 			obj.destroyed = true;
 		}
 
-		public static void DontDestroyOnLoad(Object target)
-		{
-		}
-
 		public static Object[] FindObjectsOfType(Type type)
 		{
 			List<Object> found = new List<Object>();

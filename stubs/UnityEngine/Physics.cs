@@ -78,11 +78,8 @@ namespace UnityEngine
 		public Vector3 center;
 		public float radius = 0.5f;
 		public float height = 2f;
-		public float slopeLimit = 45f;
-		public float stepOffset = 0.3f;
 
 		public Vector3 velocity { get; private set; }
-		public bool isGrounded { get { return true; } }
 
 		internal override Bounds WorldBounds()
 		{
@@ -190,13 +187,10 @@ namespace UnityEngine
 	public struct ContactPoint
 	{
 		internal Vector3 m_Point, m_Normal;
-		internal Collider m_This, m_Other;
 
 		public Vector3 point { get { return m_Point; } }
 		/// <summary>Points away from the other collider.</summary>
 		public Vector3 normal { get { return m_Normal; } }
-		public Collider thisCollider { get { return m_This; } }
-		public Collider otherCollider { get { return m_Other; } }
 	}
 
 	/// <summary>What a collider hit, seen from the receiving side.</summary>
@@ -226,8 +220,7 @@ namespace UnityEngine
 	{
 		private readonly CharacterController m_Controller;
 		private readonly Collider m_Collider;
-		private readonly Vector3 m_Point, m_Normal, m_MoveDirection;
-		private readonly float m_MoveLength;
+		private readonly Vector3 m_Point, m_Normal;
 
 		internal ControllerColliderHit(CharacterController controller, Collider collider, Vector3 point, Vector3 normal, Vector3 motion)
 		{
@@ -235,8 +228,6 @@ namespace UnityEngine
 			m_Collider = collider;
 			m_Point = point;
 			m_Normal = normal;
-			m_MoveDirection = motion.normalized;
-			m_MoveLength = motion.magnitude;
 		}
 
 		public CharacterController controller { get { return m_Controller; } }
@@ -246,8 +237,6 @@ namespace UnityEngine
 		public Transform transform { get { return m_Collider.transform; } }
 		public Vector3 point { get { return m_Point; } }
 		public Vector3 normal { get { return m_Normal; } }
-		public Vector3 moveDirection { get { return m_MoveDirection; } }
-		public float moveLength { get { return m_MoveLength; } }
 	}
 
 	public struct RaycastHit
@@ -277,7 +266,6 @@ namespace UnityEngine
 	{
 		public const int IgnoreRaycastLayer = 1 << 2;
 		public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-		public const int AllLayers = ~0;
 
 		public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 
@@ -498,7 +486,7 @@ namespace UnityEngine
 		{
 			Vector3 normal;
 			Vector3 point = Contact(self.WorldBounds(), other.WorldBounds(), out normal);
-			ContactPoint cp = new ContactPoint { m_Point = point, m_Normal = normal, m_This = self, m_Other = other };
+			ContactPoint cp = new ContactPoint { m_Point = point, m_Normal = normal };
 			Rigidbody mine = self.attachedRigidbody, theirs = other.attachedRigidbody;
 			Vector3 rel = (mine != null ? mine.velocity : Vector3.zero) - (theirs != null ? theirs.velocity : Vector3.zero);
 			return new Collision(other, new[] { cp }, rel);

@@ -21,11 +21,6 @@ namespace UnityEngine
 
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 
-		public Material sharedMaterial {
-			get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
-			set { SetSlot(value); }
-		}
-
 		public Material[] sharedMaterials {
 			get { return (Material[])m_Materials.Clone(); }
 			set { m_Materials = value == null ? new Material[0] : (Material[])value.Clone(); }
@@ -89,15 +84,6 @@ namespace UnityEngine
 	{
 		Vector3[] m_Positions = new Vector3[2];
 
-		public bool useWorldSpace = true;
-
-		public void SetVertexCount(int count)
-		{
-			Vector3[] result = new Vector3[Mathf.Max(0, count)];
-			System.Array.Copy(m_Positions, result, Mathf.Min(result.Length, m_Positions.Length));
-			m_Positions = result;
-		}
-
 		public void SetPosition(int index, Vector3 position)
 		{
 			if (index < 0 || index >= m_Positions.Length) {
@@ -108,23 +94,15 @@ namespace UnityEngine
 			result[index] = position;
 			m_Positions = result;
 		}
-
-		public Vector3 GetPosition(int index)
-		{
-			return m_Positions[index];
-		}
-
-		public int positionCount { get { return m_Positions.Length; } }
 	}
 
 	/// <summary>
-	/// Holds the parameters (bools and triggers share one table, as in Unity), floats and layer
+	/// Holds the parameters (bools and triggers share one table, as in Unity) and layer
 	/// weights the code sets, and whether it is in playback mode (paused).
 	/// </summary>
 	public class Animator : Behaviour
 	{
 		Dictionary<string, bool> m_Bools = new Dictionary<string, bool>();
-		Dictionary<string, float> m_Floats = new Dictionary<string, float>();
 		Dictionary<int, float> m_LayerWeights = new Dictionary<int, float>();
 		bool m_Playback;
 
@@ -151,30 +129,6 @@ namespace UnityEngine
 			m_Bools = With(m_Bools, name, true);
 		}
 
-		public void ResetTrigger(string name)
-		{
-			m_Bools = With(m_Bools, name, false);
-		}
-
-		public float GetFloat(string name)
-		{
-			float value;
-			return m_Floats.TryGetValue(name, out value) ? value : 0f;
-		}
-
-		public void SetFloat(string name, float value)
-		{
-			m_Floats = With(m_Floats, name, value);
-		}
-
-		/// <summary>Layer 0 is always 1; other layers start at 0.</summary>
-		public float GetLayerWeight(int layerIndex)
-		{
-			float value;
-			if (m_LayerWeights.TryGetValue(layerIndex, out value)) return value;
-			return layerIndex == 0 ? 1f : 0f;
-		}
-
 		public void SetLayerWeight(int layerIndex, float weight)
 		{
 			m_LayerWeights = With(m_LayerWeights, layerIndex, weight);
@@ -189,9 +143,6 @@ namespace UnityEngine
 		{
 			m_Playback = false;
 		}
-
-		/// <summary>Stand-in only: true between StartPlayback and StopPlayback (live animation frozen).</summary>
-		public bool isInPlayback { get { return m_Playback; } }
 	}
 
 	/// <summary>Legacy animation: playing from Play until Stop (no clips to run out).</summary>
@@ -227,8 +178,6 @@ namespace UnityEngine
 		public float volume = 1f;
 		public float pitch = 1f;
 		public bool loop;
-		public bool mute;
-		public float spatialBlend;
 
 		bool m_Playing;
 		float m_EndTime;

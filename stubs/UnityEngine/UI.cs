@@ -30,21 +30,15 @@ namespace UnityEngine.UI
 	public class Text : MaskableGraphic
 	{
 		string m_Text = "";
-		int m_FontSize = 14;
 
 		public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
-
-		public int fontSize { get { return m_FontSize; } set { m_FontSize = value; } }
 	}
 
 	public class Image : MaskableGraphic
 	{
 		Sprite m_Sprite;
-		float m_FillAmount = 1f;
 
 		public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
-
-		public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
 	}
 
 	public class Selectable : UIBehaviour
@@ -60,19 +54,13 @@ namespace UnityEngine.UI
 
 	public class Slider : Selectable
 	{
-		float m_MinValue = 0f;
-		float m_MaxValue = 1f;
 		float m_Value = 0f;
-
-		public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value); } }
-
-		public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value); } }
 
 		public virtual float value { get { return m_Value; } set { Set(value); } }
 
 		void Set(float input)
 		{
-			m_Value = Mathf.Clamp(input, m_MinValue, m_MaxValue);
+			m_Value = Mathf.Clamp01(input);
 		}
 	}
 
@@ -117,29 +105,16 @@ namespace UnityEngine.UI
 			}
 		}
 
-		public Vector2 normalizedPosition {
-			get { return new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition); }
-			set { horizontalNormalizedPosition = value.x; verticalNormalizedPosition = value.y; }
-		}
 	}
 
 	public class LayoutElement : UIBehaviour
 	{
-		public bool ignoreLayout;
 		public float minWidth = -1f;
 		public float minHeight = -1f;
-		public float preferredWidth = -1f;
-		public float preferredHeight = -1f;
-		public float flexibleWidth = -1f;
-		public float flexibleHeight = -1f;
 	}
 
 	public class ContentSizeFitter : UIBehaviour
 	{
-		public enum FitMode { Unconstrained, MinSize, PreferredSize }
-
-		public FitMode horizontalFit = FitMode.Unconstrained;
-		public FitMode verticalFit = FitMode.Unconstrained;
 	}
 
 	public abstract class LayoutGroup : UIBehaviour
@@ -148,7 +123,6 @@ namespace UnityEngine.UI
 
 	public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
 	{
-		public float spacing;
 	}
 
 	public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup
