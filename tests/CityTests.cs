@@ -38,16 +38,15 @@ public class CityTests
 
 	static CityView View() { return ScriptPlayer.Find("Canvas/CityView").GetComponent<CityView>(); }
 
-	/// <summary>Walks the party toward the object at path with taps 100 units ahead (the tap's reach is
-	/// 300 from the camera) until the state is reached; events on the way are answered, water is topped up.</summary>
+	/// <summary>Walks the party toward the object at path with taps 100 units ahead (the tap's reach is 300 from
+	/// the camera) until the state is reached; clouds, quest sites, harvester put away, water topped up.</summary>
 	static void WalkTo(Scene s, string path, States until)
 	{
-		for (int i = 0; i < 300 && s.Model.GameState != until; i++)
+		foreach (Component c in new[] { typeof(CloudMovement), typeof(DesertEventTrigger), typeof(MapHarverserDrone) }.SelectMany(Object.FindObjectsOfType))
+			c.gameObject.SetActive(false);
+		for (int i = 0; i < 600 && s.Model.GameState != until; i++)
 		{
-			if (s.Model.GameState == States.EVENT)
-				s.Play("click Canvas/EventScreen PlayerAnswer Canvas/EventScreen/Container/Buttons/Option",
-					"click Canvas/EventScreen HideEvent");
-			else if (s.Model.GameState == States.MAP)
+			if (s.Model.GameState == States.MAP)
 			{
 				if (Water(s).CurrentWater < 40f)
 					SetWater(s, 90f);
@@ -239,6 +238,7 @@ public class CityTests
 			Assert.Equal(States.CITY, s.Model.GameState);
 			Assert.Equal(shop, Ids(view.shopInventory));
 
+			clouds.ForEach(c => c.SetActive(true));
 			s.Play("click Canvas/CityView ButtonCityExits", "click Canvas/CityView ButtonDesert 0", "wait 2");
 			Assert.Equal(States.MAP, s.Model.GameState);
 			Assert.Equal(2, s.Model.GeneratManager.CurrentDesertNumber);

@@ -9,9 +9,9 @@ public class DesertTests
 {
 	static void NewGame(Scene scene)
 	{
-		scene.Play("wait 1", "model StartMainMenu", "wait 1", "model StartGame", "wait 1",
-			"click Canvas/IntroScreen NextButton", "wait 1", "click Canvas/IntroScreen NextButton", "wait 1",
-			"click Canvas/IntroScreen NextButton", "wait 1");
+		scene.Play("wait 1", "model StartMainMenu", "wait 1", "model StartGame", "wait 1");
+		for (int i = 0; i < 3; i++)
+			scene.Play("click Canvas/IntroScreen NextButton", "wait 1");
 		Assert.Equal(GameMasterModel.GameStates.MAP, scene.Model.GameState);
 	}
 
@@ -139,7 +139,8 @@ public class DesertTests
 			Transform cloud = clouds[0];
 			foreach (Transform other in clouds.Skip(1))
 				Object.DestroyImmediate(other.gameObject);
-			Vector3 start = cloud.position;
+			// Off the borders (it wraps round them) and the party.
+			Vector3 start = cloud.position = Player.position + new Vector3(60f, cloud.position.y, 0f);
 			scene.Play("wait 1");
 			Vector3 wind = (cloud.position - start).normalized;
 			Assert.True(wind.sqrMagnitude > 0.5f);
@@ -161,8 +162,9 @@ public class DesertTests
 		{
 			NewGame(scene);
 			scene.Play("key C", "wait 1", "click Canvas/CityView ButtonCityExits", "wait 1", "click Canvas/CityView ButtonDesert 1", "wait 2");
-			// The border patrol could deport the waiting party.
+			// Nothing may meet the waiting party (patrol, clouds, harvester).
 			Object.DestroyImmediate(Children("BorderPatrol").Single().gameObject);
+			Player.GetComponent<CharacterController>().enabled = false;
 			GameObject sucking = Children("MapHarvester").Single().Find("HarvestParticles").gameObject;
 			CloudMovement target = null;
 			// A cloud is sucked in well under a second, so every frame is looked at.

@@ -13,22 +13,26 @@ public class EventInventoryTests
 
 	static void ToMap(Scene s)
 	{
-		s.Play("model StartMainMenu", "wait 1", "model StartGame", "wait 1", "click Canvas/IntroScreen NextButton", "wait 1",
-			"click Canvas/IntroScreen NextButton", "wait 1", "click Canvas/IntroScreen NextButton", "wait 2");
+		s.Play("model StartMainMenu", "wait 1", "model StartGame", "wait 1");
+		for (int i = 1; i <= 3; i++)
+			s.Play("click Canvas/IntroScreen NextButton", i < 3 ? "wait 1" : "wait 2");
 		Assert.Equal(GameMasterModel.GameStates.MAP, s.Model.GameState);
 		// No cloud may drift into the party and start a glider flight on the way.
 		foreach (CloudMovement cloud in (CloudMovement[])UnityEngine.Object.FindObjectsOfType(typeof(CloudMovement)))
 			cloud.gameObject.SetActive(false);
 	}
 
-	/// <summary>Gives the nearest quest site the quest (a random desert holds other ones) and walks into it.</summary>
+	/// <summary>Gives the nearest site the quest, turns the others off (one by the way may start first), walks in.</summary>
 	static void MeetQuest(Scene s, int questID)
 	{
 		Vector3 player = ScriptPlayer.Find("Desert(Clone)/Player").transform.position;
 		DesertEventTrigger nearest = null;
 		foreach (DesertEventTrigger t in (DesertEventTrigger[])UnityEngine.Object.FindObjectsOfType(typeof(DesertEventTrigger)))
+		{
+			t.SetActive(false);
 			if (nearest == null || Vector3.Distance(t.transform.position, player) < Vector3.Distance(nearest.transform.position, player))
 				nearest = t;
+		}
 		nearest.SetQuest(questID);
 		Vector3 at = nearest.transform.position;
 		s.Play(string.Format(CultureInfo.InvariantCulture, "tap {0} {1}", at.x, at.z));
