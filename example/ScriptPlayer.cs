@@ -250,22 +250,18 @@ public static class ScriptPlayer
 	static void Touch(Vector3 screen, float seconds)
 	{
 		Input.SetPointer(true, screen);
-		try
-		{
-			if (seconds > 0f)
-				Host.Run(seconds);
-			else
-				Host.Step();
-		}
-		finally
-		{
-			Input.SetPointer(false, screen);
-		}
+		Hold(seconds, () => Input.SetPointer(false, screen));
 	}
 
 	static void Key(KeyCode key, float seconds)
 	{
 		Input.SetKey(key, true);
+		Hold(seconds, () => Input.SetKey(key, false));
+	}
+
+	/// <summary>Runs the frames of a press held for the time given (at least one frame), then releases it.</summary>
+	static void Hold(float seconds, Action release)
+	{
 		try
 		{
 			if (seconds > 0f)
@@ -275,7 +271,7 @@ public static class ScriptPlayer
 		}
 		finally
 		{
-			Input.SetKey(key, false);
+			release();
 		}
 	}
 

@@ -12,18 +12,10 @@ public class CityTests
 	const string City = "Canvas/CityView/";
 	const string Shop = City + "ShopPanel/";
 
-	static void NewGame(Scene s)
-	{
-		s.Play("model StartMainMenu", "wait 1", "model StartGame", "wait 1");
-		for (int i = 0; i < 3; i++)
-			s.Play("click Canvas/IntroScreen NextButton", "wait 1");
-		Assert.Equal(States.MAP, s.Model.GameState);
-	}
-
 	/// <summary>A new game in desert 1, then cheat key C: the city after desert 1.</summary>
 	static void NewCity(Scene s)
 	{
-		NewGame(s);
+		s.NewGame();
 		s.Play("key C", "wait 1");
 		Assert.Equal(States.CITY, s.Model.GameState);
 	}
@@ -68,7 +60,7 @@ public class CityTests
 	{
 		using (var s = new Scene())
 		{
-			NewGame(s);
+			s.NewGame();
 			WalkTo(s, "Desert(Clone)/EndPlate" + (int)s.Model.GeneratManager.CurrentDesertType + "(Clone)/City", States.CITY);
 			Assert.True(ScriptPlayer.Find(City + "MainPanel").activeSelf);
 			Assert.Equal(1, s.Model.GeneratManager.CurrentDesertNumber);

@@ -7,14 +7,6 @@ using Xunit;
 
 public class DesertTests
 {
-	static void NewGame(Scene scene)
-	{
-		scene.Play("wait 1", "model StartMainMenu", "wait 1", "model StartGame", "wait 1");
-		for (int i = 0; i < 3; i++)
-			scene.Play("click Canvas/IntroScreen NextButton", "wait 1");
-		Assert.Equal(GameMasterModel.GameStates.MAP, scene.Model.GameState);
-	}
-
 	static List<Transform> Children(string prefix)
 	{
 		Transform desert = GameObject.Find("Desert(Clone)").transform;
@@ -46,7 +38,7 @@ public class DesertTests
 	{
 		using (var scene = new Scene())
 		{
-			NewGame(scene);
+			scene.NewGame();
 			Assert.Equal(1, scene.Model.GeneratManager.CurrentDesertNumber);
 			Assert.Empty(Children("MapHarvester"));
 			// Rocks as wide as a plate and 30 deep: every spot that ignored them would land on one.
@@ -91,7 +83,7 @@ public class DesertTests
 	{
 		using (var scene = new Scene())
 		{
-			NewGame(scene);
+			scene.NewGame();
 			RemoveClouds();
 			WaterManagerModel water = scene.Model.StatsManager.WaterManager;
 			float before = water.CurrentWater;
@@ -120,7 +112,7 @@ public class DesertTests
 	{
 		using (var scene = new Scene())
 		{
-			NewGame(scene);
+			scene.NewGame();
 			RemoveClouds();
 			scene.Model.StatsManager.WaterManager.CurrentWater = 3f;
 			scene.Play("wait 30");
@@ -134,7 +126,7 @@ public class DesertTests
 	{
 		using (var scene = new Scene())
 		{
-			NewGame(scene);
+			scene.NewGame();
 			List<Transform> clouds = Children("DesertCloud");
 			Transform cloud = clouds[0];
 			foreach (Transform other in clouds.Skip(1))
@@ -160,7 +152,7 @@ public class DesertTests
 	{
 		using (var scene = new Scene())
 		{
-			NewGame(scene);
+			scene.NewGame();
 			scene.Play("key C", "wait 1", "click Canvas/CityView ButtonCityExits", "wait 1", "click Canvas/CityView ButtonDesert 1", "wait 2");
 			// Nothing may meet the waiting party (patrol, clouds, harvester).
 			Object.DestroyImmediate(Children("BorderPatrol").Single().gameObject);
@@ -190,7 +182,7 @@ public class DesertTests
 	{
 		using (var scene = new Scene())
 		{
-			NewGame(scene);
+			scene.NewGame();
 			RemoveClouds();
 			List<Transform> items = Children("HiddenItem");
 			Vector3 spot = Player.position + new Vector3(20f, 0f, 0f);
@@ -216,7 +208,7 @@ public class DesertTests
 	{
 		using (var scene = new Scene())
 		{
-			NewGame(scene);
+			scene.NewGame();
 			GenerationManager generation = scene.Model.GeneratManager;
 			uint[] hashes = Enumerable.Range(0, 5).Select(generation.ReturnHash).ToArray();
 			Assert.Equal(hashes, Enumerable.Range(0, 5).Select(generation.ReturnHash));
@@ -230,7 +222,7 @@ public class DesertTests
 			Assert.Equal(plates, Children("").Where(t => t.name.Contains("Plate")).Select(t => t.name + t.position));
 
 			scene.Play("click Canvas/DesertUI Pause", "wait 1", "model StartMainMenu");
-			NewGame(scene);
+			scene.NewGame();
 			Assert.NotEqual(hashes, Enumerable.Range(0, 5).Select(generation.ReturnHash));
 		}
 	}

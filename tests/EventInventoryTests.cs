@@ -13,10 +13,8 @@ public class EventInventoryTests
 
 	static void ToMap(Scene s)
 	{
-		s.Play("model StartMainMenu", "wait 1", "model StartGame", "wait 1");
-		for (int i = 1; i <= 3; i++)
-			s.Play("click Canvas/IntroScreen NextButton", i < 3 ? "wait 1" : "wait 2");
-		Assert.Equal(GameMasterModel.GameStates.MAP, s.Model.GameState);
+		s.NewGame();
+		s.Play("wait 1");
 		// No cloud may drift into the party and start a glider flight on the way.
 		foreach (CloudMovement cloud in (CloudMovement[])UnityEngine.Object.FindObjectsOfType(typeof(CloudMovement)))
 			cloud.gameObject.SetActive(false);

@@ -24,15 +24,6 @@ public class FlowTests
 		scene.Play("wait 1", "model StartMainMenu", "wait 1");
 	}
 
-	static void ToMap(Scene scene)
-	{
-		ToMainMenu(scene);
-		scene.Play("model StartGame", "wait 1");
-		while (scene.Model.GameState == States.INTRO)
-			scene.Play("click Canvas/IntroScreen NextButton", "wait 1");
-		Assert.Equal(States.MAP, scene.Model.GameState);
-	}
-
 	static float FaderAlpha()
 	{
 		return ScriptPlayer.Find("Canvas/ScreenFader").GetComponent<Image>().color.a;
@@ -97,7 +88,7 @@ public class FlowTests
 		Action count = () => fades++;
 		using (var scene = new Scene())
 		{
-			ToMap(scene);
+			scene.NewGame();
 			Interface.UiFadeInEvent += count;
 			scene.Play("click Canvas/DesertUI Pause", "wait 0.2", "click Canvas/DesertUI Pause", "wait 1");
 			Interface.UiFadeInEvent -= count;
@@ -116,7 +107,7 @@ public class FlowTests
 	{
 		using (var scene = new Scene())
 		{
-			ToMap(scene);
+			scene.NewGame();
 			scene.Play("click Canvas/DesertUI Pause", "wait 1");
 			Assert.Equal(States.PAUSE, scene.Model.GameState);
 
@@ -136,7 +127,7 @@ public class FlowTests
 	{
 		using (var scene = new Scene())
 		{
-			ToMap(scene);
+			scene.NewGame();
 			Cheats cheats = ScriptPlayer.Find("Canvas/Cheats").GetComponent<Cheats>();
 			Assert.False(cheats.cheatButtons[1].activeSelf);
 			scene.Play("click Canvas/Cheats ButtonToggleCheats");
@@ -202,7 +193,7 @@ public class FlowTests
 		using (var log = new Log())
 		using (var scene = new Scene())
 		{
-			ToMap(scene);
+			scene.NewGame();
 			scene.Play("model StartGameOver WATER", "wait 1");
 			Assert.Equal(States.GAMEOVER, scene.Model.GameState);
 			Assert.Contains("[GA] event category=GameOver action=WATER label=1", log.ToString());
@@ -210,7 +201,7 @@ public class FlowTests
 		using (var log = new Log())
 		using (var scene = new Scene())
 		{
-			ToMap(scene);
+			scene.NewGame();
 			scene.Play("key F", "wait 1");
 			Assert.Equal(States.END_GAME, scene.Model.GameState);
 			Assert.Contains("[GA] event category=GameWon action=Glider:", log.ToString());

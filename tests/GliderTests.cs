@@ -13,10 +13,7 @@ public class GliderTests
 	/// <summary>A new game; a desert cloud drifts onto the party (PRE_GLIDER), then the glider game starts.</summary>
 	static void StartGlider(Scene s)
 	{
-		s.Play("model StartMainMenu", "wait 1", "model StartGame", "wait 1");
-		for (int i = 0; i < 3; i++)
-			s.Play("click Canvas/IntroScreen NextButton", "wait 1");
-		Assert.Equal(States.MAP, s.Model.GameState);
+		s.NewGame();
 		CloudMovement cloud = All<CloudMovement>().First();
 		cloud.transform.position = ScriptPlayer.Find("Desert(Clone)/Player").transform.position;
 		s.Play("wait 2");

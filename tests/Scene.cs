@@ -19,6 +19,15 @@ public sealed class Scene : IDisposable
 
 	public IGameMasterModel Model { get { return GameHost.Model; } }
 
+	/// <summary>Main menu, a new game and the intro's dioramas, to the first desert's map.</summary>
+	public void NewGame()
+	{
+		Play("model StartMainMenu", "wait 1", "model StartGame", "wait 1");
+		for (int i = 0; i < 3; i++)
+			Play("click Canvas/IntroScreen NextButton", "wait 1");
+		Assert.Equal(GameMasterModel.GameStates.MAP, Model.GameState);
+	}
+
 	public void Play(params string[] lines)
 	{
 		foreach (string line in lines)

@@ -20,7 +20,6 @@ namespace UnityEngine
 		public static void LogWarning(object message, Object context) { Write(message, false); }
 		public static void LogError(object message) { Write(message, true); }
 		public static void LogError(object message, Object context) { Write(message, true); }
-		public static void LogException(Exception exception) { Write(exception, true); }
 
 		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
@@ -140,7 +139,6 @@ namespace UnityEngine
 		{
 			public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
 			public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
-			public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
 		}
 
 		private static Store s_Store;
@@ -176,7 +174,7 @@ namespace UnityEngine
 		public static bool HasKey(string key)
 		{
 			Store s = Current;
-			return s.strings.ContainsKey(key) || s.ints.ContainsKey(key) || s.floats.ContainsKey(key);
+			return s.strings.ContainsKey(key) || s.ints.ContainsKey(key);
 		}
 
 		public static string GetString(string key) { return GetString(key, ""); }
@@ -186,18 +184,10 @@ namespace UnityEngine
 			return Current.strings.TryGetValue(key, out v) ? v : defaultValue;
 		}
 
-		public static int GetInt(string key) { return GetInt(key, 0); }
-		public static int GetInt(string key, int defaultValue)
-		{
-			int v;
-			return Current.ints.TryGetValue(key, out v) ? v : defaultValue;
-		}
-
 		public static void SetString(string key, string value)
 		{
 			Store s = Current;
 			s.ints.Remove(key);
-			s.floats.Remove(key);
 			s.strings[key] = value;
 			Changed();
 		}
@@ -206,12 +196,9 @@ namespace UnityEngine
 		{
 			Store s = Current;
 			s.strings.Remove(key);
-			s.floats.Remove(key);
 			s.ints[key] = value;
 			Changed();
 		}
-
-		public static void Save() { }
 
 		internal static void Reload() { s_Store = null; }
 	}
