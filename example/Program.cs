@@ -52,6 +52,8 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		GameHost.Start(args.Length > 0 ? args[0] : null);
+		Console.WriteLine("Loaded " + GameHost.Model.ItemDataBase.ItemList.Count + " items and "
+			+ JsonGetter.JsonContainer.quests.Length + " quests (" + JsonGetter.GetLocalization() + ")");
 		try
 		{
 			ScriptPlayer.Run(Console.In);
