@@ -14,17 +14,9 @@ public class ConsumableSlot : MonoBehaviour, IDropHandler {
 
 	//-------------------------------------------------------------------------------------------------------
 	public void OnDrop (PointerEventData eventData) {
-		if (eventData.pointerDrag == null)
-			return;
-
-		ItemOnObject icon = eventData.pointerDrag.GetComponent<ItemOnObject> ();
-		if (icon == null)
-			return;
-
-		Inventory inventory = icon.GetComponentInParent<Inventory> ();
-		if (inventory == null
-			|| inventory.inventoryType == Inventory.InventoryType.SHOP
-			|| inventory.inventoryType == Inventory.InventoryType.EXCHANGE_SHOP)
+		Inventory inventory;
+		ItemOnObject icon = Inventory.DroppedIcon (eventData, out inventory);
+		if (icon == null || Inventory.IsShopSide (inventory.inventoryType))
 			return;
 
 		if (icon.item.UseItem (owner))

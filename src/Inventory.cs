@@ -165,15 +165,9 @@ public class Inventory : MonoBehaviour, IDropHandler {
 
 	//-------------------------------------------------------------------------------------------------------
 	public void OnDrop (PointerEventData eventData) {
-		if (eventData.pointerDrag == null)
-			return;
-
-		ItemOnObject icon = eventData.pointerDrag.GetComponent<ItemOnObject> ();
-		if (icon == null)
-			return;
-
-		Inventory source = icon.GetComponentInParent<Inventory> ();
-		if (source == null || source == this || IsShopSide (source.inventoryType) != IsShopSide (inventoryType))
+		Inventory source;
+		ItemOnObject icon = DroppedIcon (eventData, out source);
+		if (icon == null || source == this || IsShopSide (source.inventoryType) != IsShopSide (inventoryType))
 			return;
 
 		if (!HasFreeSpace () || !Accepts (icon.item.itemType))
@@ -208,8 +202,25 @@ public class Inventory : MonoBehaviour, IDropHandler {
 	}
 
 	//-------------------------------------------------------------------------------------------------------
-	private static bool IsShopSide (InventoryType type) {
+	public static bool IsShopSide (InventoryType type) {
 		return type == InventoryType.SHOP || type == InventoryType.EXCHANGE_SHOP;
+	}
+
+	/// <summary>
+	/// The item icon a drop brings and the inventory it comes from; null when the drop is no item
+	/// icon of an inventory.
+	/// </summary>
+	public static ItemOnObject DroppedIcon (PointerEventData eventData, out Inventory source) {
+		source = null;
+		if (eventData.pointerDrag == null)
+			return null;
+
+		ItemOnObject icon = eventData.pointerDrag.GetComponent<ItemOnObject> ();
+		if (icon == null)
+			return null;
+
+		source = icon.GetComponentInParent<Inventory> ();
+		return source == null ? null : icon;
 	}
 
 	//-------------------------------------------------------------------------------------------------------
