@@ -15,7 +15,8 @@ public static class GameHost
 
 	/// <summary>
 	/// persistentDataPath: the writable folder for the save game and PlayerPrefs; null takes
-	/// PERSISTENT_DATA_PATH, else a folder under the temp directory.
+	/// PERSISTENT_DATA_PATH, else a folder under the temp directory. DATA_SERVER=stopped stops the data
+	/// server before the scene starts, so the game finds nobody at its address.
 	/// </summary>
 	public static void Start(string persistentDataPath)
 	{
@@ -31,6 +32,8 @@ public static class GameHost
 		server = new DataServer(Path.Combine(AppContext.BaseDirectory, "DataServer"));
 		JsonGetter.jsonUrl = server.BaseUrl + "initial.";
 		JsonGetter.languageUrl = server.BaseUrl + "initial-languages.json";
+		if (Environment.GetEnvironmentVariable("DATA_SERVER") == "stopped")
+			server.Dispose();
 
 		SceneBuilder.Build();
 		Host.Step();

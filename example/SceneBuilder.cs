@@ -255,7 +255,7 @@ public static class SceneBuilder
 		gameOver.backgrounds = Backgrounds("GameOverBackground", DesertTypes);
 		gameOver.skyBox = Child(backgrounds, "GameOverSkyBox", false);
 		gameOver.myAudio = Clip();
-		Btn(screen, "MainMenuButton", "Continue");
+		LocalizedBtn(screen, "MainMenuButton", "S_MENU_CONTINUE");
 	}
 
 	static void BuildIntroScreen(GameObject canvas)
@@ -283,7 +283,7 @@ public static class SceneBuilder
 		deportation.backgrounds = Backgrounds("DeportationBackground", DesertTypes);
 		deportation.borderControl = Child(backgrounds, "BorderControl", false);
 		deportation.skyBox = Child(backgrounds, "DeportationSkyBox", false);
-		Btn(screen, "ContinueButton", "Continue");
+		LocalizedBtn(screen, "ContinueButton", "S_MENU_CONTINUE");
 	}
 
 	static void BuildEndGameView(GameObject canvas)
@@ -301,7 +301,7 @@ public static class SceneBuilder
 			ScrollRect scrollRect = scroll.AddComponent<ScrollRect>();
 			if (i == 0)
 				end.scrollRect = scrollRect;
-			Label(scroll, "Text", "Ending " + i);
+			Label(scroll, "Text", "").gameObject.AddComponent<LocalizeMe>().key = "S_END_" + i;
 		}
 		end.scrollAmount = 0.3f;
 		end.skyBox = Child(backgrounds, "EndSkyBox", false);
@@ -968,6 +968,12 @@ public static class SceneBuilder
 		Button button = go.AddComponent<Button>();
 		Label(go, "Text", label);
 		return button;
+	}
+
+	/// <summary>A button whose label LocalizeMe takes from the current language's strings.</summary>
+	static void LocalizedBtn(GameObject parent, string name, string key)
+	{
+		Btn(parent, name, "").transform.Find("Text").gameObject.AddComponent<LocalizeMe>().key = key;
 	}
 
 	static GameObject Icon(GameObject parent, string name)

@@ -1,6 +1,6 @@
 // Plays an input script against the running scene, one command a line ('#' starts a comment):
 //   wait S | click PATH METHOD [ARG] | model METHOD [ARG] | tap X Z (or tap PATH) | touch X Y [S] |
-//   drag PATH PATH | key K [S] | show [PATH]
+//   drag PATH PATH | key K [S] | show [PATH] | language [KEY]
 // PATH is names joined by '/' from a scene root, through active objects only. Each command is
 // echoed as "> line"; a failing command prints "error: ..." and the script goes on.
 using System;
@@ -90,6 +90,12 @@ public static class ScriptPlayer
 				break;
 			case "show":
 				Show(words.Length > 1 ? words[1] : null);
+				break;
+			case "language":
+				// The language menu (not in the code): chooses KEY, prints the language and the local ones.
+				if (words.Length > 1)
+					JsonGetter.SetLocalization(words[1]);
+				output.WriteLine("= " + JsonGetter.GetLocalization() + ", local: " + string.Join(" ", JsonGetter.CurrentLanguageContainer.ConvertAll(lc => lc.key)));
 				break;
 			default:
 				throw new ArgumentException("unknown command '" + words[0] + "'");

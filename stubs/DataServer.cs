@@ -1,11 +1,13 @@
 // Stand-in for the game's data server (JsonGetter.languageUrl and jsonUrl): a small HTTP file server
 // on 127.0.0.1, on a free port, serving the files of one folder (GET and HEAD; 404 for anything
-// missing or outside the folder). The host points the two URLs at BaseUrl.
+// missing or outside the folder). The host points the two URLs at BaseUrl. A request with ?v=N asks
+// for data newer than version N: a JSON file whose "version" is not above N is answered with 204.
 using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.Json;
 using System.Threading.Tasks;
 
 public sealed class DataServer : IDisposable
@@ -53,8 +55,14 @@ public sealed class DataServer : IDisposable
 				string[] parts = requestLine.Split(' ');
 				string method = parts[0];
 				string target = parts.Length > 1 ? parts[1] : "/";
+				uint known = 0;
+				bool asked = false;
 				int query = target.IndexOfAny(new[] { '?', '#' });
-				if (query >= 0) target = target.Substring(0, query);
+				if (query >= 0) {
+					foreach (string pair in target.Substring(query + 1).Split('&'))
+						if (pair.StartsWith("v=")) asked = uint.TryParse(pair.Substring(2), out known);
+					target = target.Substring(0, query);
+				}
 				string file = Path.GetFullPath(Path.Combine(folder, Uri.UnescapeDataString(target).TrimStart('/')));
 
 				byte[] body;
@@ -62,6 +70,10 @@ public sealed class DataServer : IDisposable
 				string type = file.EndsWith(".json", StringComparison.OrdinalIgnoreCase) ? "application/json; charset=utf-8" : "application/octet-stream";
 				if ((method == "GET" || method == "HEAD") && file.StartsWith(folder + Path.DirectorySeparatorChar) && File.Exists(file)) {
 					body = File.ReadAllBytes(file);
+					if (asked && !IsNewer(body, known)) {
+						status = "204 No Content";
+						body = new byte[0];
+					}
 				} else {
 					status = method == "GET" || method == "HEAD" ? "404 Not Found" : "405 Method Not Allowed";
 					type = "text/plain";
@@ -73,6 +85,18 @@ public sealed class DataServer : IDisposable
 				if (method != "HEAD") stream.Write(body, 0, body.Length);
 			} catch (IOException) {
 			}
+		}
+	}
+
+	static bool IsNewer(byte[] json, uint known)
+	{
+		try {
+			using (JsonDocument document = JsonDocument.Parse(json)) {
+				JsonElement version;
+				return !document.RootElement.TryGetProperty("version", out version) || version.GetUInt32() > known;
+			}
+		} catch (Exception) {
+			return true;
 		}
 	}
 

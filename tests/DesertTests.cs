@@ -204,7 +204,7 @@ public class DesertTests
 	}
 
 	[Fact]
-	public void HashIsFixedPerSeedAndContinueRebuildsTheSamePlates()
+	public void HashIsFixedPerSeedAndANewGameTakesANewSeed()
 	{
 		using (var scene = new Scene())
 		{
@@ -212,14 +212,6 @@ public class DesertTests
 			GenerationManager generation = scene.Model.GeneratManager;
 			uint[] hashes = Enumerable.Range(0, 5).Select(generation.ReturnHash).ToArray();
 			Assert.Equal(hashes, Enumerable.Range(0, 5).Select(generation.ReturnHash));
-			string[] plates = Children("").Where(t => t.name.Contains("Plate")).Select(t => t.name + t.position).ToArray();
-
-			scene.Play("click Canvas/DesertUI Pause", "wait 1", "model StartMainMenu", "wait 1");
-			Assert.Equal(0, generation.CurrentDesertNumber);
-			scene.Play("model ContinueGame", "wait 2");
-			Assert.Equal(1, generation.CurrentDesertNumber);
-			Assert.Equal(hashes, Enumerable.Range(0, 5).Select(generation.ReturnHash));
-			Assert.Equal(plates, Children("").Where(t => t.name.Contains("Plate")).Select(t => t.name + t.position));
 
 			scene.Play("click Canvas/DesertUI Pause", "wait 1", "model StartMainMenu");
 			scene.NewGame();

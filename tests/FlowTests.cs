@@ -3,22 +3,11 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using System.Text;
 using Xunit;
 using States = GameMasterModel.GameStates;
 
 public class FlowTests
 {
-	/// <summary>Every line the game logs while it is open (GA hits included).</summary>
-	sealed class Log : IDisposable
-	{
-		readonly StringBuilder lines = new StringBuilder();
-		public Log() { Host.LogWritten += Add; }
-		void Add(string line) { lines.AppendLine(line); }
-		public override string ToString() { return lines.ToString(); }
-		public void Dispose() { Host.LogWritten -= Add; }
-	}
-
 	static void ToMainMenu(Scene scene)
 	{
 		scene.Play("wait 1", "model StartMainMenu", "wait 1");

@@ -1,5 +1,6 @@
 // Starts the game as the example does, in a fresh persistent folder, and plays script lines.
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -16,6 +17,13 @@ public sealed class Scene : IDisposable
 		ScriptPlayer.Output = Output;
 		GameHost.Start(folder);
 	}
+
+	/// <summary>
+	/// The stand-in's system language follows the UI culture (LANG): every test's game starts with
+	/// none of the six (so English), whatever the machine's locale.
+	/// </summary>
+	[System.Runtime.CompilerServices.ModuleInitializer]
+	internal static void NoSystemLanguage() { CultureInfo.DefaultThreadCurrentUICulture = CultureInfo.InvariantCulture; }
 
 	public IGameMasterModel Model { get { return GameHost.Model; } }
 

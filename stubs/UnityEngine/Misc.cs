@@ -4,6 +4,7 @@
 // AudioClip and Mesh, plus the enums RuntimePlatform, SystemLanguage and ForceMode.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Runtime.CompilerServices;
 using System.Text.Json;
@@ -91,7 +92,16 @@ namespace UnityEngine
 			}
 		}
 
-		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
+		/// <summary>The language of the user's culture (CultureInfo.CurrentUICulture, from LANG), else Unknown.</summary>
+		public static SystemLanguage systemLanguage
+		{
+			get
+			{
+				SystemLanguage language;
+				string name = new CultureInfo(CultureInfo.CurrentUICulture.TwoLetterISOLanguageName).EnglishName.Split(' ')[0];
+				return Enum.TryParse(name, out language) ? language : SystemLanguage.Unknown;
+			}
+		}
 
 		/// <summary>A writable folder (created on first use). Default: env PERSISTENT_DATA_PATH, else a folder in the temp dir.</summary>
 		public static string persistentDataPath
