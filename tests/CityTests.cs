@@ -22,37 +22,17 @@ public class CityTests
 
 	static WaterManagerModel Water(Scene s) { return s.Model.StatsManager.WaterManager; }
 
-	static void SetWater(Scene s, float water) { Water(s).ChangeCurrentWater(water - Water(s).CurrentWater); }
-
 	static bool On(string path) { return ScriptPlayer.Find(path).GetComponent<Button>().interactable; }
 
 	static List<int> Ids(Inventory inventory) { return inventory.ItemsInInventory.Select(i => i.itemID).ToList(); }
 
 	static CityView View() { return ScriptPlayer.Find("Canvas/CityView").GetComponent<CityView>(); }
 
-	/// <summary>Walks the party toward the object at path with taps 100 units ahead (the tap's reach is 300 from
-	/// the camera) until the state is reached; clouds, quest sites, harvester put away, water topped up.</summary>
+	/// <summary>Walks the party to the object at path, with clouds, quest sites and harvester put away.</summary>
 	static void WalkTo(Scene s, string path, States until)
 	{
-		foreach (Component c in new[] { typeof(CloudMovement), typeof(DesertEventTrigger), typeof(MapHarverserDrone) }.SelectMany(Object.FindObjectsOfType))
-			c.gameObject.SetActive(false);
-		for (int i = 0; i < 600 && s.Model.GameState != until; i++)
-		{
-			if (s.Model.GameState == States.MAP)
-			{
-				if (Water(s).CurrentWater < 40f)
-					SetWater(s, 90f);
-				Vector3 player = ScriptPlayer.Find("Desert(Clone)/Player").transform.position;
-				Vector3 step = ScriptPlayer.Find(path).transform.position - player;
-				step.y = 0f;
-				if (step.magnitude > 100f)
-					step = step.normalized * 100f;
-				Vector3 to = player + step;
-				s.Play(string.Format(CultureInfo.InvariantCulture, "tap {0} {1}", to.x, to.z));
-			}
-			s.Play("wait 1");
-		}
-		Assert.Equal(until, s.Model.GameState);
+		Scene.PutAway(typeof(CloudMovement), typeof(DesertEventTrigger), typeof(MapHarverserDrone));
+		s.WalkTo(ScriptPlayer.Find(path).transform, until);
 	}
 
 	[Fact]
@@ -80,7 +60,7 @@ public class CityTests
 			NewCity(s);
 			CityView view = View();
 			Inventory main = s.Model.StatsManager.InventoryManager.MainInventory;
-			SetWater(s, 50f);
+			s.SetWater(50f);
 			s.Play("click Canvas/CityView ButtonShowShop");
 			Assert.False(view.acceptTradeButton.interactable);
 
@@ -117,7 +97,7 @@ public class CityTests
 			Assert.Empty(main.ItemsInInventory);
 
 			// Offers that would leave no water keep accept off (decline stays on).
-			SetWater(s, 15f);
+			s.SetWater(15f);
 			float offered = 0f;
 			while (Water(s).CurrentWater - offered > 0f)
 			{
@@ -138,7 +118,7 @@ public class CityTests
 			NewCity(s);
 			HealthManagerModel amelia = s.Model.StatsManager.HealthAmelia;
 			amelia.SetSickness(true);
-			SetWater(s, 50f);
+			s.SetWater(50f);
 			s.Play("click Canvas/CityView ButtonShowHealer");
 			const string healer = City + "HealerPanel/";
 			Assert.True(On(healer + "AntibioticsAmelia"));
@@ -166,7 +146,7 @@ public class CityTests
 		{
 			NewCity(s);
 			HealthManagerModel glider = s.Model.StatsManager.HealthGlider;
-			SetWater(s, 50f);
+			s.SetWater(50f);
 			Assert.False(View().repairButton.interactable);
 			glider.ChangeCurrentHealth(-5);
 			float health = glider.CurrentHealth;
@@ -174,7 +154,7 @@ public class CityTests
 			s.Play("click Canvas/CityView ButtonRepairGlider");
 			Assert.Equal(health + 3f, glider.CurrentHealth);
 			Assert.Equal(40f, Water(s).CurrentWater);
-			SetWater(s, 10f);
+			s.SetWater(10f);
 			Assert.False(View().repairButton.interactable);
 		}
 	}

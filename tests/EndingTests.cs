@@ -18,32 +18,6 @@ public class EndingTests
 
 	static string Story(params string[] lines) { return string.Concat(lines.Select(l => l + "\n\n")); }
 
-	static void SetWater(Scene s, float water) { Stats(s).WaterManager.ChangeCurrentWater(water - Stats(s).WaterManager.CurrentWater); }
-
-	/// <summary>Turns off what could start something else on the way: clouds, quest sites, harvester, patrol.</summary>
-	static void Quiet()
-	{
-		foreach (Component c in new[] { typeof(CloudMovement), typeof(DesertEventTrigger), typeof(MapHarverserDrone), typeof(BorderPatrolView) }
-			.SelectMany(UnityEngine.Object.FindObjectsOfType))
-			c.gameObject.SetActive(false);
-	}
-
-	/// <summary>Taps the party toward the object at path, 100 units at a time, until the state is reached.</summary>
-	static void WalkTo(Scene s, Transform target, States until)
-	{
-		for (int i = 0; i < 400 && s.Model.GameState != until; i++)
-		{
-			Vector3 player = ScriptPlayer.Find("Desert(Clone)/Player").transform.position;
-			Vector3 step = target.position - player;
-			step.y = 0f;
-			Vector3 to = player + (step.magnitude > 100f ? step.normalized * 100f : step);
-			if (Stats(s).WaterManager.CurrentWater < 40f)
-				SetWater(s, 100f);
-			s.Play(string.Format(CultureInfo.InvariantCulture, "tap {0} {1}", to.x, to.z), "wait 1");
-		}
-		Assert.Equal(until, s.Model.GameState);
-	}
-
 	/// <summary>The game over screen shows the cause's text; its button leads to the story, whose button to the menu.</summary>
 	static void GameOverToMainMenu(Scene s, string textKey, string story)
 	{
@@ -51,6 +25,12 @@ public class EndingTests
 		Assert.Equal(LocalizationManager.GetText(textKey), Text("Canvas/GameOverScreen/Text"));
 		Assert.True(Active("Backgrounds/GameOverBackground" + (int)s.Model.GeneratManager.CurrentDesertType));
 		s.Play("click Canvas/GameOverScreen ButtonGoToMainMenu", "wait 2");
+		StoryToMainMenu(s, story);
+	}
+
+	/// <summary>END shows the story; its button leads to the menu.</summary>
+	static void StoryToMainMenu(Scene s, string story)
+	{
 		Assert.Equal(States.END, s.Model.GameState);
 		Assert.Equal(story, Text("Canvas/EndScreen/Container/Scroll/Text"));
 		s.Play("click Canvas/EndScreen ButtonEndTheEnd", "wait 2");
@@ -89,17 +69,16 @@ public class EndingTests
 		using (var s = new Scene())
 		{
 			s.NewGame();
-			foreach (CloudMovement cloud in UnityEngine.Object.FindObjectsOfType(typeof(CloudMovement)))
-				cloud.gameObject.SetActive(false);
+			Scene.PutAway(typeof(CloudMovement));
 			Transform player = ScriptPlayer.Find("Desert(Clone)/Player").transform;
 			DesertEventTrigger[] sites = UnityEngine.Object.FindObjectsOfType(typeof(DesertEventTrigger)).Cast<DesertEventTrigger>().ToArray();
 			foreach (DesertEventTrigger site in sites)
 				site.SetActive(false);
 			DesertEventTrigger nearest = sites.OrderBy(t => Vector3.Distance(t.transform.position, player.position)).First();
 			nearest.SetQuest(31);
-			WalkTo(s, nearest.transform, States.EVENT);
+			s.WalkTo(nearest.transform, States.EVENT);
 
-			SetWater(s, 5f);
+			s.SetWater(5f);
 			s.Play("click Canvas/EventScreen PlayerAnswer Canvas/EventScreen/Container/Buttons/Option", "wait 2");
 			Assert.Equal(States.EVENT, s.Model.GameState);
 			Assert.True(s.Model.GameOverFlag);
@@ -126,8 +105,8 @@ public class EndingTests
 			s.Model.QuestLog.AddQuest(true, true, 11, 110);
 			Stats(s).InventoryManager.MainInventory.addItemToInventory(48);
 			Stats(s).InventoryManager.MainInventory.addItemToInventory(50);
-			Quiet();
-			WalkTo(s, ((CityTrigger)UnityEngine.Object.FindObjectOfType(typeof(CityTrigger))).transform, States.END_GAME);
+			Scene.PutAway(typeof(CloudMovement), typeof(DesertEventTrigger), typeof(MapHarverserDrone), typeof(BorderPatrolView));
+			s.WalkTo(((CityTrigger)UnityEngine.Object.FindObjectOfType(typeof(CityTrigger))).transform, States.END_GAME);
 
 			EndGameView view = ScriptPlayer.Find("Canvas/EndGameView").GetComponent<EndGameView>();
 			var panels = new[] {
@@ -151,11 +130,7 @@ public class EndingTests
 			}
 			s.Play("wait 2");
 			Quest tomas = s.Model.QuestDatabase.QuestByID(11);
-			Assert.Equal(States.END, s.Model.GameState);
-			Assert.Equal(Story(tomas.questLogText, tomas.outcomes[0].questLogText, Quest88(s).questLogText, Quest88(s).outcomes[3].questLogText),
-				Text("Canvas/EndScreen/Container/Scroll/Text"));
-			s.Play("click Canvas/EndScreen ButtonEndTheEnd", "wait 2");
-			Assert.Equal(States.MAINMENU, s.Model.GameState);
+			StoryToMainMenu(s, Story(tomas.questLogText, tomas.outcomes[0].questLogText, Quest88(s).questLogText, Quest88(s).outcomes[3].questLogText));
 		}
 	}
 
@@ -173,13 +148,13 @@ public class EndingTests
 			Func<int> ending = () => Array.FindIndex(Quest88(s).outcomes, o => o.outcomeID == log.Last().DecisionID);
 
 			// Full water carries Francisco (15 + 100/10 >= 25); 90 does not.
-			SetWater(s, 100f);
+			s.SetWater(100f);
 			KeyValuePair<int, int[]>[] all = screens();
 			Assert.Equal(new[] { 1, 3, 5, 8 }, all.Select(p => p.Key));
 			Assert.Equal(3, ending());
 			Assert.Equal(new[] { 0, 1 }, all[0].Value);
 			Assert.Equal(new[] { 2, 6, 5 }, all[2].Value);
-			SetWater(s, 90f);
+			s.SetWater(90f);
 			Assert.Equal(new[] { 1, 3, 4, 7 }, keys());
 			Assert.Equal(4, ending());
 			// Passport or visa card, each only with the visa.
@@ -224,7 +199,7 @@ public class EndingTests
 		{
 			s.Play("wait 1", "model StartMainMenu", "wait 1", "model StartTutorial false", "wait 2");
 			Assert.Equal(States.TUTORIAL, s.Model.GameState);
-			SetWater(s, 0f);
+			s.SetWater(0f);
 			Stats(s).HealthAmelia.ChangeCurrentHealth(-100f);
 			Stats(s).HealthFrancisco.ChangeCurrentHealth(-100f);
 			s.Play("wait 2");

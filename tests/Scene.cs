@@ -42,6 +42,43 @@ public sealed class Scene : IDisposable
 			ScriptPlayer.Execute(line);
 	}
 
+	public void SetWater(float water)
+	{
+		WaterManagerModel manager = Model.StatsManager.WaterManager;
+		manager.ChangeCurrentWater(water - manager.CurrentWater);
+	}
+
+	/// <summary>Puts away every object that has a component of one of these kinds.</summary>
+	public static void PutAway(params Type[] kinds)
+	{
+		foreach (Type kind in kinds)
+			foreach (Component c in UnityEngine.Object.FindObjectsOfType(kind))
+				c.gameObject.SetActive(false);
+	}
+
+	/// <summary>Walks the party toward target with taps 100 units ahead (the tap's reach is 300 from the
+	/// camera), water topped up, until the state is reached.</summary>
+	public void WalkTo(Transform target, GameMasterModel.GameStates until)
+	{
+		for (int i = 0; i < 600 && Model.GameState != until; i++)
+		{
+			if (Model.GameState == GameMasterModel.GameStates.MAP)
+			{
+				if (Model.StatsManager.WaterManager.CurrentWater < 40f)
+					SetWater(90f);
+				Vector3 player = ScriptPlayer.Find("Desert(Clone)/Player").transform.position;
+				Vector3 step = target.position - player;
+				step.y = 0f;
+				if (step.magnitude > 100f)
+					step = step.normalized * 100f;
+				Vector3 to = player + step;
+				Play(string.Format(CultureInfo.InvariantCulture, "tap {0} {1}", to.x, to.z));
+			}
+			Play("wait 1");
+		}
+		Assert.Equal(until, Model.GameState);
+	}
+
 	public void Dispose()
 	{
 		GameHost.Stop();
