@@ -28,6 +28,7 @@ public class DesertPlayerMovement : AStarController {
 	public virtual void OnEnable () {
 		SetWalking (false);
 		
+		speedBuff = gameMasterModel.StatsManager.SpeedImpact * 300 / 100;
 		gameMasterModel.StatsManager.SpeedChanged += ChangeSpeed;
 		
 		ScoutBirdView.OnCanStartScan += OnSetScouting;

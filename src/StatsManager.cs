@@ -22,6 +22,9 @@ public class StatsManager : GameStatusListener
 
     public event EventHandler<FloatEventArgs> SpeedChanged;
 
+    //Walking speed of the carried items, kept for the player of every new desert
+    public float SpeedImpact { get; private set; }
+
     public StatsManager(IGameMasterModel gameMasterModel)
     {
         this.gameMasterModel = gameMasterModel;
@@ -230,7 +233,9 @@ public class StatsManager : GameStatusListener
             ChangeGliderSpeedFromInventory(_gliderManager, item, newItem);
         }
 
-        if (item.speedImpact != 0.0f && SpeedChanged != null){
+        SpeedImpact += newItem ? item.speedImpact : -item.speedImpact;
+        //Not while Reset empties the inventories: the desert's player would ask HasFracture of no health managers
+        if (item.speedImpact != 0.0f && SpeedChanged != null && _healthAmelia != null){
             if (newItem){
                 SpeedChanged(this, new FloatEventArgs(item.speedImpact)); ;
             }else{

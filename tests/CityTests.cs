@@ -175,6 +175,30 @@ public class CityTests
 	}
 
 	[Fact]
+	public void CarriedShoesKeepTheirSpeedInTheNextDesertUntilTakenOffOrANewGame()
+	{
+		using (var s = new Scene())
+		{
+			s.NewGame();
+			Inventory main = s.Model.StatsManager.InventoryManager.MainInventory;
+			main.addItemToInventory(15);
+			s.Play("key C", "wait 1", "click Canvas/CityView ButtonCityExits", "click Canvas/CityView ButtonDesert 1", "wait 2", "tap 0 75", "wait 0.5");
+			DesertPlayerMovement player = ScriptPlayer.Find("Desert(Clone)/Player").GetComponent<DesertPlayerMovement>();
+			// Sandals: +10 % of the base 300.
+			Assert.Equal(330f, player.speed);
+			main.DeleteItemOfType(main.ItemsInInventory[0]);
+			Assert.Equal(300f, player.speed);
+
+			// Carried to the menu (Reset empties the backpack), a new game walks at the base speed.
+			main.addItemToInventory(15);
+			s.Play("click Canvas/DesertUI Pause", "wait 1");
+			s.NewGame();
+			s.Play("tap 0 75", "wait 0.5");
+			Assert.Equal(300f, ScriptPlayer.Find("Desert(Clone)/Player").GetComponent<DesertPlayerMovement>().speed);
+		}
+	}
+
+	[Fact]
 	public void ExitsAndShopFollowTheSeedAndDesertNumber()
 	{
 		using (var s = new Scene())
