@@ -782,18 +782,11 @@ public static class SceneBuilder
 		bird.AddComponent<Animator>();
 		bird.AddComponent<BirdMovement>();
 
-		float[] sides = { -200f, 200f };
-		for (int i = 0; i < 2; i++)
-		{
-			GameObject border = Child(map, "Border" + i);
-			border.tag = "BorderZone";
-			border.transform.localPosition = new Vector3(sides[i], 10f, 0f);
-			Box(border, Vector3.zero, new Vector3(20f, 40f, 400f), true);
-			GameObject edge = Child(map, "BorderZ" + i);
-			edge.tag = "BorderZone";
-			edge.transform.localPosition = new Vector3(0f, 10f, sides[i]);
-			Box(edge, Vector3.zero, new Vector3(400f, 40f, 20f), true);
-		}
+		// The area the glider may fly in: PlayerMovement reports leaving it, the warning shows outside.
+		GameObject border = Child(map, "BorderZone");
+		border.tag = "BorderZone";
+		border.transform.localPosition = new Vector3(0f, 10f, 0f);
+		Box(border, Vector3.zero, new Vector3(400f, 40f, 400f), true);
 		return map;
 	}
 

@@ -106,14 +106,14 @@ public class BumpingWithEnemy : MonoBehaviour
 
         // Spin away
         Vector3 collisionLocalPoint = coll.transform.InverseTransformPoint(coll.contacts[0].point);
-        torqueForce = torqueForce * rigidbody.velocity.sqrMagnitude;
+        float torque = torqueForce * rigidbody.velocity.sqrMagnitude;
 
         // The contact point is in the other object's local space, and its side picks the spin
         // direction about Y.
         if (collisionLocalPoint.x > 0)
-            rigidbody.AddTorque(new Vector3(0, -torqueForce, 0), ForceMode.Impulse);
+            rigidbody.AddTorque(new Vector3(0, -torque, 0), ForceMode.Impulse);
         else
-            rigidbody.AddTorque(new Vector3(0, torqueForce, 0), ForceMode.Impulse);
+            rigidbody.AddTorque(new Vector3(0, torque, 0), ForceMode.Impulse);
 
         GetScripts.GetGameMasterView().Model.StatsManager.HealthGlider.ChangeCurrentHealth(-1f);
 

@@ -101,7 +101,13 @@ public class GliderTests
 			Assert.Equal(health - 1f, Health(s).CurrentHealth);
 			Assert.Single(All<GuardDrone>(), g => !(g is GuardTurret));
 			Assert.Empty(All<HarvesterDrone>());
-			s.Play("wait 3");
+			// The hit spins the glider at most 7 rad/s, with the configured torque: it soon flies on.
+			Assert.Equal(2f, Player().GetComponent<BumpingWithEnemy>().torqueForce);
+			s.Play("wait 1.5");
+			Vector3 at = Player().position;
+			s.Play("wait 0.5");
+			Assert.True(Vector3.Distance(at, Player().position) > 5f);
+			s.Play("wait 1");
 			Assert.Single(All<HarvesterDrone>());
 		}
 	}
@@ -153,14 +159,12 @@ public class GliderTests
 		{
 			StartGlider(s);
 			GameObject warning = ScriptPlayer.Find("Canvas/GliderUIScreen").GetComponent<GliderUIScreen>().borderWarning;
-			Vector3 zone = ScriptPlayer.Find(Game + "/GliderMap0(Clone)/Border1").transform.position;
-			Player().position = zone;
-			s.Play("wait 0.1");
+			// The zone is the flight area: out over its edge (x 200) the warning shows, back inside it goes.
 			Assert.False(warning.activeSelf);
-			Player().position = zone + Vector3.right * 50f;
+			Player().position = new Vector3(250f, 10f, 0f);
 			s.Play("wait 0.1");
 			Assert.True(warning.activeSelf);
-			Player().position = zone;
+			Player().position = new Vector3(18f, 10f, 0f);
 			s.Play("wait 0.1");
 			Assert.False(warning.activeSelf);
 		}

@@ -135,6 +135,8 @@ namespace UnityEngine
 		public float mass = 1f;
 		public float drag;
 		public float angularDrag = 0.05f;
+		/// <summary>Radians a second; the angular velocity is capped at it, as in the engine.</summary>
+		public float maxAngularVelocity = 7f;
 		/// <summary>false by default in this stand-in.</summary>
 		public bool useGravity;
 		public bool isKinematic;
@@ -175,6 +177,8 @@ namespace UnityEngine
 			velocity *= Mathf.Clamp01(1f - drag * dt);
 			angularVelocity += dw;
 			angularVelocity *= Mathf.Clamp01(1f - angularDrag * dt);
+			if (angularVelocity.magnitude > maxAngularVelocity)
+				angularVelocity = angularVelocity.normalized * maxAngularVelocity;
 			Transform t = transform;
 			if (velocity != Vector3.zero)
 				t.position = t.position + velocity * dt;
