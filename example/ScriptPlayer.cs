@@ -92,7 +92,9 @@ public static class ScriptPlayer
 				Show(words.Length > 1 ? words[1] : null);
 				break;
 			case "language":
-				// The language menu (not in the code): chooses KEY, prints the language and the local ones.
+				// The language menu (not in the code): chooses KEY among the local ones, prints the language and them.
+				if (words.Length > 1 && !JsonGetter.CurrentLanguageContainer.Exists(lc => lc.key == words[1]))
+					throw new ArgumentException("no local language '" + words[1] + "'");
 				if (words.Length > 1)
 					JsonGetter.SetLocalization(words[1]);
 				output.WriteLine("= " + JsonGetter.GetLocalization() + ", local: " + string.Join(" ", JsonGetter.CurrentLanguageContainer.ConvertAll(lc => lc.key)));

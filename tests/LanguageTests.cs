@@ -48,6 +48,9 @@ public class LanguageTests : IDisposable
 			Assert.Equal("Continue", label.text);
 			Assert.StartsWith("Your glider has crashed", scene.Model.QuestDatabase.QuestByID(10).eventText);
 
+			// The menu offers only the local languages: another key is refused and not stored.
+			scene.Play("language xx");
+			Assert.Equal("en", PlayerPrefs.GetString("Language"));
 			scene.Play("language de");
 
 			Assert.Equal("Weiter", label.text);
