@@ -118,13 +118,9 @@ public class GameMasterModel : IGameMasterModel
     /**Player navigates to main menu.*/
     public void StartMainMenu()
     {
-        if(_gameState == GameStates.PAUSE 
-            || _gameState == GameStates.GAMEOVER 
-            || _gameState == GameStates.SPLASH
-            || _gameState == GameStates.END
-            || _gameState == GameStates.TUTORIAL)
+        if(_gameState != GameStates.NONE && _gameState != GameStates.MAINMENU)
         {
-            if(_gameState != GameStates.SPLASH)
+            if(_gameState != GameStates.SPLASH && _gameState != GameStates.INTRO)
             {
                 Reset();
                 view.Reset();
@@ -421,6 +417,7 @@ public class GameMasterModel : IGameMasterModel
     {
         if (_gameState == GameStates.MAINMENU)
         {
+            view.ActivateMainCamera();
             PrepareGame();
             LoadGame();
 

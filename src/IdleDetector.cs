@@ -28,7 +28,7 @@ public class IdleDetector : Interface {
 		if (currentIdleTime >= idleThreshold &&
 		    gameMasterModel.GameState != GameMasterModel.GameStates.MAINMENU) {
 			// Set the delegate to go to the main menu
-			SetVoidDelegate (new FadeDelegateVoid[]{gameMasterModel.StartMainMenu});
+			SetVoidDelegate (new FadeDelegateVoid[]{gameMasterModel.StartPause, gameMasterModel.StartMainMenu});
 			
 			// Fade and call the delegate above
 			FadeAndChangeState (false);

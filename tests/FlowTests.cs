@@ -97,17 +97,40 @@ public class FlowTests
 		using (var scene = new Scene())
 		{
 			scene.NewGame();
-			scene.Play("click Canvas/DesertUI Pause", "wait 1");
-			Assert.Equal(States.PAUSE, scene.Model.GameState);
+			Scene.PutAway(typeof(CloudMovement), typeof(DesertEventTrigger), typeof(MapHarverserDrone), typeof(BorderPatrolView));
 
-			// A touch restarts the count: 300 s after it the game is still paused.
+			// A touch restarts the count: 300 s after it the game is still on the map.
 			scene.Play("touch 5 5", "wait " + (SceneBuilder.IdleThreshold - 5f));
-			Assert.Equal(States.PAUSE, scene.Model.GameState);
+			Assert.Equal(States.MAP, scene.Model.GameState);
 
 			scene.Play("wait 10");
 			Assert.Equal(States.MAINMENU, scene.Model.GameState);
 			Assert.True(scene.Model.CanSwitchState);
 			Assert.Null(GameObject.Find("Desert(Clone)"));
+		}
+	}
+
+	/// <summary>A city or a screen left idle returns to the main menu too, and the saved game goes on from there.</summary>
+	[Theory]
+	[InlineData(States.CITY, "key C")]
+	[InlineData(States.DEPORTATION, "model StartDeportation")]
+	[InlineData(States.INTRO, "click Canvas/DesertUI Pause", "wait 1", "model StartMainMenu", "wait 1", "model StartGame")]
+	public void IdleCitiesAndScreensReturnToMainMenuAndTheSavedGameGoesOn(States idle, params string[] steps)
+	{
+		using (var scene = new Scene())
+		{
+			scene.NewGame();
+			scene.Play(steps);
+			scene.Play("wait 1");
+			Assert.Equal(idle, scene.Model.GameState);
+
+			scene.Play("wait " + SceneBuilder.IdleThreshold);
+			Assert.Equal(States.MAINMENU, scene.Model.GameState);
+			Assert.True(scene.Model.CanSwitchState);
+
+			scene.Play("model ContinueGame", "wait 1", "tap 85 70", "wait 2");
+			Assert.Equal(States.MAP, scene.Model.GameState);
+			Assert.NotEqual(new Vector3(75f, 0f, 75f), ScriptPlayer.Find("Desert(Clone)/Player").transform.position);
 		}
 	}
 
