@@ -700,7 +700,7 @@ public static class SceneBuilder
 		for (int i = 0; i < DesertTypes; i++)
 		{
 			view.mapPrefabs[i] = new TransformArray();
-			view.mapPrefabs[i].transforms = new Transform[] { GliderMap("GliderMap" + i).transform };
+			view.mapPrefabs[i].transforms = new Transform[] { GliderMap("Glider_" + (i + 1)).transform };
 		}
 		return game;
 	}

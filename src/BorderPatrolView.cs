@@ -136,9 +136,10 @@ public class BorderPatrolView : AStarController {
 			}
 			
 			// Once the path is exhausted, movement stops and a new target is requested, which may
-			// start another in-place turn.
+			// start another in-place turn. The old path is dropped, so the patrol waits for the answer.
 			if(currentWaypoint >= path.vectorPath.Count) {
 				StopMoving();
+				path = null;
 				StartPathToTarget();
 				return;
 			}

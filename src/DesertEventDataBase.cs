@@ -3,7 +3,8 @@
  * avoiding repeats until the pool runs dry. PrepareForGame must run before RandomEvent.
  * unusedEvents is the same list object as _eventList, so taking an event also removes it from
  * EventList, and Reset clears both. Used events move to _usedEvents. When no eligible event
- * remains, the used events are returned to the pool and the candidates are picked again.
+ * remains, the used events are returned to the pool and the candidates are picked again; if there
+ * are still none, RandomEvent returns null.
  */
 using UnityEngine;
 using System.Collections.Generic;
@@ -81,6 +82,9 @@ public class DesertEventDataBase : GameStatusListener {
 			_usedEvents.Clear();
 			PickCandidates(candidates, eventType);
 			Debug.Log("No events in candidate list! Unused: "+unusedEvents.Count+" Used: "+_usedEvents.Count+" Baselist: "+_eventList.Count);
+			if(candidates.Count == 0) {
+				return null;
+			}
 		}
 
 		// Random.Range with integer arguments excludes the upper bound, so every candidate index

@@ -35,7 +35,7 @@ public class DroneAStar : AStarController {
     }
 
     public override void HandleGameStateAll(GameMasterModel.GameStates newState){
-        if (newState == GameMasterModel.GameStates.GLIDER || newState == GameMasterModel.GameStates.MAP){
+        if (newState == GameMasterModel.GameStates.GLIDER && !gameMasterModel.IsTutorial || newState == GameMasterModel.GameStates.MAP){
             canAct = true;
         }else{
             canAct = false;

@@ -12,12 +12,13 @@ public class DroneEnemy : Enemy {
 
 
     private Vector3 originalPos;
+    private bool isBumping;
 
 
     public override void OnControllerColliderHit(ControllerColliderHit coll){
         base.OnControllerColliderHit(coll);
 
-        if (coll.gameObject.tag == "Player"){
+        if (coll.gameObject.tag == "Player" && !isBumping){
             Debug.Log("Collision with player");
             StartCoroutine(Bump());
         }
@@ -31,11 +32,11 @@ public class DroneEnemy : Enemy {
 
     //Lerp from current to position
     private IEnumerator Bump() {
-        Vector3 targetPos = graphicParent.InverseTransformPoint(graphicParent.position - distanceVector.normalized * bumpDistance);
+        isBumping = true;
+        Vector3 distance = new Vector3(distanceVector.x, 0.0f, distanceVector.z).normalized * bumpDistance;
+        Vector3 targetPos = originalPos - distance;
 
         Vector3 tempPos = graphicParent.localPosition;
-
-        Vector3 distance = new Vector3(distanceVector.x, 0.0f, distanceVector.z).normalized * bumpDistance;
 
         float lerpTime = 0.0f;
 
@@ -65,6 +66,7 @@ public class DroneEnemy : Enemy {
         }
 
         graphicParent.localPosition = originalPos;
+        isBumping = false;
         Debug.Log("Set to original position: " + graphicParent.localPosition);
     }
 

@@ -227,7 +227,6 @@ public class EndGameModel
     {
         List<int> result = new List<int>();
         result.Add((int)InfluenceIcons.HEALTH);
-        result.Add((int)InfluenceIcons.EQUIPMENT);
         if(manager.IsSick)
         {
             result.Add((int)InfluenceIcons.SICKNESS);

@@ -75,7 +75,7 @@ public class EndScreen : Interface {
 
 			scrollVerticalLayout.enabled = false;
 			scrollLayoutElement.minWidth = minWidth;
-			RectTransform scrollContentRect = scrollLayoutElement.gameObject.GetComponentInChildren<RectTransform> (); 
+			RectTransform scrollContentRect = (RectTransform)scrollLayoutElement.transform.GetChild (0); 
 			scrollContentRect.sizeDelta = new Vector2 (minWidth, scrollContentRect.sizeDelta.y);
 
 			scrollLayoutElement.minHeight = parentRectTransform.rect.height * 0.8f;

@@ -213,10 +213,10 @@ public class EventScreen : Interface {
 
 			if(haveSpace) {
 				SetButtonActive(buttonTakeItems, LocalizationManager.GetText("S_EVENT_TAKEITEMS"));
-				buttonTakeItems.SetActive(true); 
+				buttonTakeItems.GetComponent<Button>().interactable = true;
 			}else {
 				SetButtonActive(buttonTakeItems, LocalizationManager.GetText("S_EVENT_NOPLACE"));
-				buttonTakeItems.SetActive(false);
+				buttonTakeItems.GetComponent<Button>().interactable = false;
 			}
 		} else {
 			buttonTakeItems.SetActive(false);
@@ -270,7 +270,7 @@ public class EventScreen : Interface {
 
 			scrollVerticalLayout.enabled = false;
 			scrollLayoutElement.minWidth = minWidth;
-			RectTransform scrollContentRect = scrollLayoutElement.gameObject.GetComponentInChildren<RectTransform> (); 
+			RectTransform scrollContentRect = (RectTransform)scrollLayoutElement.transform.GetChild (0); 
 			scrollContentRect.sizeDelta = new Vector2 (minWidth, scrollContentRect.sizeDelta.y);
 
 			if(eventInventory.gameObject.activeSelf){

@@ -51,9 +51,14 @@ public class Footstep : MonoBehaviour {
 				sphererenderer.material.color = color;
 		}
 		
-		//When counter reaches given time remove the object
-		if(fadecounter > fadetime)
+		//When counter reaches given time remove the object, and the material instances made in Start
+		if(fadecounter > fadetime) {
+			if(twoDmode)
+				Destroy(quadRenderer.material);
+			if(threeDmode)
+				Destroy(sphererenderer.material);
 			Destroy(this.gameObject);
+		}
 		
 
 	}

@@ -123,7 +123,7 @@ public class GliderGameManagerView : MonoBehaviour
             _player = Instantiate(playerPrefab, Vector3.zero, Quaternion.identity) as Transform;
             _player.SetParent(this.transform);
         }
-        GraphLoader.LoadGraph(System.IO.Path.Combine(Application.streamingAssetsPath, "AStarPaths/Glider_1_Graph.bytes"));
+        GraphLoader.LoadGraph(System.IO.Path.Combine(Application.streamingAssetsPath, "AStarPaths/" + myMap.name + "_Graph.bytes"));
         SpawnScouts();
     }
 

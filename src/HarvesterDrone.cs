@@ -73,8 +73,8 @@ public class HarvesterDrone : DroneAStar
         particleList.Sort((CloudParticleContainer p1, CloudParticleContainer p2) => {
             Edelweiss.CloudSystem.CloudParticle p1CloudParticle = p1.CloudHarvester.GetCloud.ParticleAt(p1.ParticleInfo.Key);
             Edelweiss.CloudSystem.CloudParticle p2CloudParticle = p2.CloudHarvester.GetCloud.ParticleAt(p2.ParticleInfo.Key);
-            float distanceP1 = GetDistance(transform.position, transform.TransformPoint(p1CloudParticle.position));
-            float distanceP2 = GetDistance(transform.position, transform.TransformPoint(p2CloudParticle.position));
+            float distanceP1 = GetDistance(transform.position, p1.CloudHarvester.transform.TransformPoint(p1CloudParticle.position));
+            float distanceP2 = GetDistance(transform.position, p2.CloudHarvester.transform.TransformPoint(p2CloudParticle.position));
             return distanceP1.CompareTo(distanceP2);
         });
 

@@ -120,6 +120,9 @@ public class HealthManagerModel : IManager
         {
             _currentHealth = Mathf.Clamp(value, 0, _maxHealth);
 
+            if (OnHealthChanged != null)
+                OnHealthChanged();
+
             CheckForDeath();
         }
     }
@@ -143,6 +146,7 @@ public class HealthManagerModel : IManager
         }
         else
         {
+            _currentHealth = Mathf.Min(_currentHealth, _maxHealth);
             if (OnHealthChanged != null)
                 OnHealthChanged();
         }

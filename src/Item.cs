@@ -151,15 +151,15 @@ public class Item
     }
 
     /// <summary>
-    /// The hash modulo 100 gives a value from 0 to 99, and the roll passes when that value is at
-    /// most chance. With chance 50, values 0 to 50 pass, which is 51 out of 100. With chance 0,
-    /// only value 0 passes. Any chance of 99 or more always passes.
+    /// The hash modulo 100 gives a value from 0 to 99, and the roll passes when that value is
+    /// below chance. With chance 50, values 0 to 49 pass, which is 50 out of 100. With chance 0
+    /// or less, nothing passes. A chance of 100 always passes.
     /// </summary>
     private bool CheckPercentChance(int chance)
     {
         uint randomVal = RandomHash.Hash();
 
-        if (randomVal % 100 > chance)
+        if (randomVal % 100 >= chance)
         {
             return false;
         }

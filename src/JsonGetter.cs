@@ -239,6 +239,9 @@ public static class JsonGetter {
         if (www.error != null)
         {
             Debug.LogError("Localization missing");
+            // English, the default language, stands in until the selected one is there
+            www = new WWW(Path.Combine(Application.streamingAssetsPath, "JSON/localize_en.json"));
+            while (!www.isDone) { }
         }
         dataAsJson = www.text;
         Debug.Log("Loaded Quests on Android");

@@ -68,8 +68,9 @@ public class Questlog : GameStatusListener
 
 	public string WriteStory()
 	{
-		// Text is appended to questLogText, which only Reset clears. Each saved quest text and
-		// each outcome whose outcomeID equals DecisionID is followed by a blank line.
+		// The journal is written anew on each call. Each saved quest text and each outcome whose
+		// outcomeID equals DecisionID is followed by a blank line.
+		questLogText = string.Empty;
 		foreach ( StorySave save in QuestList )
 		{
 			Quest quest = gameMasterModel.QuestDatabase.QuestByID(save.QuestID);

@@ -14,9 +14,8 @@ public static class SaveLoad
         saveFile = SaveFile.current;
         BinaryFormatter bf = new BinaryFormatter();
         //Application.persistentDataPath is a string, so if you wanted you can put that into debug.log if you want to know where save games are located
-        FileStream file = File.Create(Application.persistentDataPath + "/saveGame.gd"); //you can call it anything you want
-        bf.Serialize(file, saveFile);
-        file.Close();
+        using (FileStream file = File.Create(Application.persistentDataPath + "/saveGame.gd")) //you can call it anything you want
+            bf.Serialize(file, saveFile);
     }
     /// <summary>
     /// Load this instance.
@@ -26,10 +25,9 @@ public static class SaveLoad
         if (File.Exists(Application.persistentDataPath + "/saveGame.gd"))
         {
             BinaryFormatter bf = new BinaryFormatter();
-            FileStream file = File.Open(Application.persistentDataPath + "/saveGame.gd", FileMode.Open);
-            saveFile = (SaveFile)bf.Deserialize(file);
+            using (FileStream file = File.Open(Application.persistentDataPath + "/saveGame.gd", FileMode.Open))
+                saveFile = (SaveFile)bf.Deserialize(file);
             SaveFile.current = saveFile;
-            file.Close();
         }
     }
 

@@ -95,6 +95,7 @@ public class ScoutBirdView : GameStatusListenerMono
             myAnimator.SetTrigger("ScanTrigger");
             SendCanStartScanEvent(false);
 
+            StopAllCoroutines();
             StartCoroutine(FadeTexture(true, 0.5f));
 
             myCollider.enabled = true;

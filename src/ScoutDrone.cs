@@ -70,8 +70,8 @@ public class ScoutDrone : DroneAStar
         CloudHarvest harvestManager = (CloudHarvest)targetCloud.transform.GetComponentInChildren<CloudHarvest>();
         List<KeyValuePair<int, Vector2>> particleIndexes = harvestManager.CloudParticles;
         particleIndexes.Sort((KeyValuePair<int, Vector2> p1, KeyValuePair<int, Vector2> p2) => {
-            float distanceP1 = GetDistance(transform.position, transform.TransformPoint(targetCloud.ParticleAt(p1.Key).position));
-            float distanceP2 = GetDistance(transform.position, transform.TransformPoint(targetCloud.ParticleAt(p2.Key).position));
+            float distanceP1 = GetDistance(transform.position, targetCloud.transform.TransformPoint(targetCloud.ParticleAt(p1.Key).position));
+            float distanceP2 = GetDistance(transform.position, targetCloud.transform.TransformPoint(targetCloud.ParticleAt(p2.Key).position));
             return distanceP1.CompareTo(distanceP2);
         });
 

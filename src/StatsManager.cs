@@ -247,7 +247,7 @@ public class StatsManager : GameStatusListener
             Debug.Log("Item: " + item);
             Debug.Log("WaterManager: " + WaterManager);
 
-            _waterManager.WaterModified(item.waterWastage);
+            _waterManager.WaterModified(newItem ? item.waterWastage : -item.waterWastage);
 
         }
     }

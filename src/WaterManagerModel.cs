@@ -80,6 +80,8 @@ public class WaterManagerModel : GameStatusListener, IManager {
     public void Reset(){
         view.Reset();
         view = null;
+        TearDownGameStatusListener();
+        CloudHarvest.OnCloudCollision -= HarvestWater;
     }
 
     public void WaterModified(float amount){

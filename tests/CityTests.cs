@@ -228,6 +228,18 @@ public class CityTests
 			List<GameObject> clouds = GameObject.FindGameObjectsWithTag("Cloud").ToList();
 			Assert.NotEmpty(clouds);
 
+			// At the end of its path, facing its next target, the patrol asks for that target once and waits for the path.
+			BorderPatrolView patrol = ScriptPlayer.Find("Desert(Clone)/BorderPatrol(Clone)").GetComponent<BorderPatrolView>();
+			for (int i = 0; i < 500 && patrol.path == null; i++) // a first turn in place takes up to 7 s
+				s.Play("wait 0.02");
+			Vector3 next = patrol.Model.CalculateNextTarget();
+			BorderPatrolModel.hashNumber -= 2;
+			patrol.transform.LookAt(new Vector3(next.x, patrol.transform.position.y, next.z));
+			patrol.currentWaypoint = patrol.path.vectorPath.Count;
+			int targets = BorderPatrolModel.hashNumber;
+			s.Play("wait 0.2");
+			Assert.Equal(targets + 2, BorderPatrolModel.hashNumber);
+
 			WalkTo(s, "Desert(Clone)/BorderPatrol(Clone)", States.DEPORTATION);
 			Assert.True(ScriptPlayer.Find("Canvas/DeportationScreen").activeSelf);
 			s.Play("click Canvas/DeportationScreen ButtonDeportation", "wait 2");

@@ -33,6 +33,7 @@ public class EndingTests
 	{
 		Assert.Equal(States.END, s.Model.GameState);
 		Assert.Equal(story, Text("Canvas/EndScreen/Container/Scroll/Text"));
+		Assert.Equal(story, s.Model.QuestLog.WriteStory()); // written anew, not appended
 		s.Play("click Canvas/EndScreen ButtonEndTheEnd", "wait 2");
 		Assert.Equal(States.MAINMENU, s.Model.GameState);
 	}
@@ -108,11 +109,14 @@ public class EndingTests
 			Scene.PutAway(typeof(CloudMovement), typeof(DesertEventTrigger), typeof(MapHarverserDrone), typeof(BorderPatrolView));
 			s.WalkTo(((CityTrigger)UnityEngine.Object.FindObjectOfType(typeof(CityTrigger))).transform, States.END_GAME);
 
+			// A story taller than the screen: the end screen's scroll text then takes the scroll's width.
+			RectTransform container = (RectTransform)GameObject.Find("Canvas").transform.Find("EndScreen/Container");
+			container.sizeDelta = new Vector2(800f, 800f);
 			EndGameView view = ScriptPlayer.Find("Canvas/EndGameView").GetComponent<EndGameView>();
 			var panels = new[] {
 				new { ui = 1, icons = new[] { "GLIDERSPEED", "GLIDERHEALTH" } },
 				new { ui = 9, icons = new[] { "QUEST" } },
-				new { ui = 3, icons = new[] { "HEALTH", "EQUIPMENT", "QUEST" } },
+				new { ui = 3, icons = new[] { "HEALTH", "QUEST" } },
 				new { ui = 11, icons = new[] { "ITEMS" } },
 				new { ui = 8, icons = new string[0] } };
 			foreach (var panel in panels)
@@ -129,6 +133,7 @@ public class EndingTests
 				}
 			}
 			s.Play("wait 2");
+			Assert.Equal(760f, ((RectTransform)container.Find("Scroll/Text")).sizeDelta.x);
 			Quest tomas = s.Model.QuestDatabase.QuestByID(11);
 			StoryToMainMenu(s, Story(tomas.questLogText, tomas.outcomes[0].questLogText, Quest88(s).questLogText, Quest88(s).outcomes[3].questLogText));
 		}
@@ -153,7 +158,7 @@ public class EndingTests
 			Assert.Equal(new[] { 1, 3, 5, 8 }, all.Select(p => p.Key));
 			Assert.Equal(3, ending());
 			Assert.Equal(new[] { 0, 1 }, all[0].Value);
-			Assert.Equal(new[] { 2, 6, 5 }, all[2].Value);
+			Assert.Equal(new[] { 2, 5 }, all[2].Value);
 			s.SetWater(90f);
 			Assert.Equal(new[] { 1, 3, 4, 7 }, keys());
 			Assert.Equal(4, ending());
@@ -174,7 +179,7 @@ public class EndingTests
 			s.Model.QuestLog.AddQuest(true, true, 11, 110);
 			all = screens();
 			Assert.Equal(new[] { 1, 9, 3, 11, 8 }, all.Select(p => p.Key));
-			Assert.Equal(new[] { 2, 6, 3, 8 }, all[2].Value);
+			Assert.Equal(new[] { 2, 3, 8 }, all[2].Value);
 
 			// The glider needs 40 from its health and speed (50 + boost * 50 - 30) and all three parts.
 			st.GliderManager.GliderHealth.CurrentHealth = 19f - st.GliderManager.SpeedBoost * 50f;

@@ -103,8 +103,8 @@ public class EventInventoryTests
 			Inventory loot = ScriptPlayer.Find("Canvas/EventScreen").GetComponent<EventScreen>().eventInventory;
 			s.Play("click Canvas/EventScreen PlayerAnswer " + Buttons + "Option"); // two items
 			Assert.Equal(2, loot.ItemsInInventory.Count);
-			Assert.False(Active(Buttons + "TakeItems"));
-			Assert.Equal("No space", ScriptPlayer.Find("Canvas/EventScreen/Container/Buttons").transform.Find("TakeItems/Text").GetComponent<Text>().text);
+			Assert.False(ScriptPlayer.Find(Buttons + "TakeItems").GetComponent<Button>().interactable);
+			Assert.Equal("No space", Text(Buttons + "TakeItems"));
 			s.Play("click Canvas/EventScreen HideEvent", "wait 2");
 			Assert.Equal(GameMasterModel.GameStates.MAP, s.Model.GameState);
 			Assert.Empty(loot.ItemsInInventory);
@@ -182,6 +182,9 @@ public class EventInventoryTests
 		using (var s = new Scene())
 		{
 			ToMap(s);
+			WaterManagerModel water = Stats(s).WaterManager;
+			Func<float> standing = () => { float before = water.CurrentWater; s.Play("wait 1"); return before - water.CurrentWater; };
+			float plain = standing();
 			OpenInventory(s, 17, 14);
 			Assert.True(Stats(s).InventoryManager.MainInventory.HasSpaceFor(10)); // a backpack adds a row of four
 			float max = Stats(s).HealthAmelia.MaxHealth;
@@ -190,8 +193,13 @@ public class EventInventoryTests
 			Assert.True(Active(Inv + "HealthPanel/AmeliaInventory/Item_17"));
 			s.Play("drag " + Inv + "HealthPanel/AmeliaInventory/Item_17 " + Main);
 			Assert.Equal(max, Stats(s).HealthAmelia.MaxHealth);
+			// Sandals moved to Amelia and back, then taken off: the water use is as before.
+			Stats(s).InventoryManager.MainInventory.addItemToInventory(15);
+			s.Play("drag " + Main + "/Item_15 " + Inv + "HealthPanel/AmeliaInventory", "drag " + Inv + "HealthPanel/AmeliaInventory/Item_15 " + Main);
+			Stats(s).InventoryManager.DeleteItem(15);
 			s.Play("click Canvas/InventoryScreen Close", "wait 2");
 			Assert.Equal(GameMasterModel.GameStates.MAP, s.Model.GameState);
+			Assert.Equal(plain, standing(), 4);
 		}
 	}
 

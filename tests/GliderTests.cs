@@ -39,7 +39,7 @@ public class GliderTests
 			Assert.True(Active("SecondCamera"));
 			Assert.False(Active("MainCamera"));
 			Assert.False(Active("Desert(Clone)"));
-			Assert.NotNull(ScriptPlayer.Find(Game + "/GliderMap0(Clone)/Cloud0"));
+			Assert.NotNull(ScriptPlayer.Find(Game + "/Glider_1(Clone)/Cloud0"));
 			ScoutDrone[] scouts = All<ScoutDrone>();
 			Assert.Equal(2, scouts.Length);
 			Vector3 start = scouts[0].transform.position;
@@ -77,7 +77,7 @@ public class GliderTests
 			StartGlider(s);
 			WaterManagerModel water = s.Model.StatsManager.WaterManager;
 			water.ChangeCurrentWater(50f - water.CurrentWater);
-			CloudHarvest cloud = ScriptPlayer.Find(Game + "/GliderMap0(Clone)/Cloud0").GetComponent<CloudHarvest>();
+			CloudHarvest cloud = ScriptPlayer.Find(Game + "/Glider_1(Clone)/Cloud0").GetComponent<CloudHarvest>();
 			int particles = cloud.CloudParticles.Count;
 			s.Play("wait 4");
 			int taken = particles - cloud.CloudParticles.Count;

@@ -70,6 +70,14 @@ public class LanguageTests : IDisposable
 			Assert.Equal("en", JsonGetter.GetLocalization());
 			Assert.Equal("English", JsonGetter.GetCurrentLC().name);
 		}
+
+		// French has no local file before the server's copy arrives: the game starts on the English one.
+		using (var scene = StartIn("fr-FR"))
+		{
+			Assert.Equal("fr", JsonGetter.GetLocalization());
+			Assert.Equal(GameMasterModel.GameStates.SPLASH, scene.Model.GameState);
+			Assert.Equal("Leave", LocalizationManager.GetText("S_EVENT_LEAVE"));
+		}
 	}
 
 	[Fact]

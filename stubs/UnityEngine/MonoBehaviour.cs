@@ -40,6 +40,11 @@ namespace UnityEngine
 			Host.StopCoroutines(this, routine);
 		}
 
+		public void StopAllCoroutines()
+		{
+			Host.StopCoroutines(this, null);
+		}
+
 		/// <summary>Calls the method of that name (any access, no parameters) after time seconds.</summary>
 		public void Invoke(string methodName, float time)
 		{
