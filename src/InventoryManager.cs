@@ -65,9 +65,9 @@ public class InventoryManager
 
     public void SetMainInventoryRows(int rows)
     {
-        inventoryRows = Mathf.Min(4, inventoryRows + rows);
+        inventoryRows += rows;
 
-        MainInventory.SetHeightWidth(inventoryRows, 4);
+        MainInventory.SetHeightWidth(Mathf.Min(4, inventoryRows), 4);
         MainInventory.setImportantVariables();
         MainInventory.updateSlotAmount();
         MainInventory.adjustInventorySize();

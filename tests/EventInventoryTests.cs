@@ -186,7 +186,13 @@ public class EventInventoryTests
 			Func<float> standing = () => { float before = water.CurrentWater; s.Play("wait 1"); return before - water.CurrentWater; };
 			float plain = standing();
 			OpenInventory(s, 17, 14);
-			Assert.True(Stats(s).InventoryManager.MainInventory.HasSpaceFor(10)); // a backpack adds a row of four
+			Inventory main = Stats(s).InventoryManager.MainInventory;
+			Assert.True(main.HasSpaceFor(10)); // a backpack adds a row of four
+			// Four rows at most: of three backpacks, two keep all four when one is dropped.
+			main.addItemToInventory(14);
+			main.addItemToInventory(14);
+			Stats(s).InventoryManager.DeleteItem(14);
+			Assert.True(main.HasSpaceFor(16 - main.ItemsInInventory.Count));
 			float max = Stats(s).HealthAmelia.MaxHealth;
 			s.Play("drag " + Main + "/Item_17 " + Inv + "HealthPanel/AmeliaInventory");
 			Assert.Equal(max + 3, Stats(s).HealthAmelia.MaxHealth);
