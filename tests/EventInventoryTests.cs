@@ -200,7 +200,7 @@ public class EventInventoryTests
 			s.Play("drag " + Inv + "HealthPanel/AmeliaInventory/Item_17 " + Main);
 			Assert.Equal(max, Stats(s).HealthAmelia.MaxHealth);
 			// Sandals moved to Amelia and back, then taken off: the water use is as before.
-			Stats(s).InventoryManager.MainInventory.addItemToInventory(15);
+			main.addItemToInventory(15);
 			s.Play("drag " + Main + "/Item_15 " + Inv + "HealthPanel/AmeliaInventory", "drag " + Inv + "HealthPanel/AmeliaInventory/Item_15 " + Main);
 			Stats(s).InventoryManager.DeleteItem(15);
 			s.Play("click Canvas/InventoryScreen Close", "wait 2");
