@@ -1,4 +1,4 @@
-// Issue 9: the endings: game over (its cause, quest 88's outcome, the story), the final stage's panels and
+// The endings: game over (its cause, quest 88's outcome, the story), the final stage's panels and
 // EndGameModel's rules, no game over in the tutorial.
 using System;
 using System.Collections.Generic;

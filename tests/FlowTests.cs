@@ -1,4 +1,4 @@
-// Issue 3: the game's state flow from the start (splash, menu, intro, tutorial, pause, idle, cheats,
+// The game's state flow from the start (splash, menu, intro, tutorial, pause, idle, cheats,
 // credits, fades, sound, analytics), driven through the scene like a person would.
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,4 @@
-// Issue 10: the language follows PlayerPrefs, else the system language, else English; choosing one
+// The language follows PlayerPrefs, else the system language, else English; choosing one
 // reloads strings and quests; at start the server's newer data is saved and used; viable server
 // languages are downloaded; without the server the game starts on its local files.
 using System;
