@@ -54,7 +54,7 @@ public class GenerationManager : GameStatusListener
 
 	public override void LoadGame()
 	{
-		SetSeed((int)SaveFile.current.Seed);
+		SetSeed(SaveFile.current.Seed);
 		CurrentDesertNumber = SaveFile.current.DesertNumber;
 		CurrentDesertType = (DesertType)SaveFile.current.DesertType;
 	}
