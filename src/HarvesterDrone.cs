@@ -61,7 +61,7 @@ public class HarvesterDrone : DroneAStar
         for (int i = cloudList.Count - 1; i >= 0; i--)
         {
             cloudTransforms.Add(cloudList[i].transform);
-            CloudHarvest harvestManager = (CloudHarvest)cloudList[i].transform.GetComponent<CloudHarvest>();
+            CloudHarvest harvestManager = cloudList[i].transform.GetComponent<CloudHarvest>();
             List<KeyValuePair<int, Vector2>> particlePositions = harvestManager.CloudParticles;
             for (int j = particlePositions.Count - 1; j >= 0; j--)
             {
@@ -130,7 +130,7 @@ public class HarvesterDrone : DroneAStar
         if(player == null)
         {
             player = ggmm.GetPlayer;
-            playerScript = (PlayerMovementPhysBoosts)player.GetComponent<PlayerMovementPhysBoosts>();
+            playerScript = player.GetComponent<PlayerMovementPhysBoosts>();
         }
         harvestObject.SetActive(true);
         while(true)
