@@ -76,11 +76,11 @@ public class GameMasterView : GameStatusListenerMono, IGameMasterView
 		// by 4.09 inches, a 4.69-inch diagonal, so it counts as a phone. A dpi of 0 makes the
 		// sizes infinite, so the device counts as a tablet.
 		var height 	= Screen.height / Screen.dpi;
-		var weight 	= Screen.width / Screen.dpi;
+		var width 	= Screen.width / Screen.dpi;
 
-		var dIagonalInches = Mathf.Sqrt(Mathf.Pow(weight, 2) + Mathf.Pow(height, 2));
+		var diagonalInches = Mathf.Sqrt(Mathf.Pow(width, 2) + Mathf.Pow(height, 2));
 
-		return dIagonalInches < 5;
+		return diagonalInches < 5;
 	}	
 	
 	public IGameMasterModel Model		{ get { return _model; } }
@@ -94,19 +94,19 @@ public class GameMasterView : GameStatusListenerMono, IGameMasterView
 		}
 
 		desertInstance			= Instantiate(desertPrefab, Vector3.zero, Quaternion.identity) as GameObject;
-		GenerateDesertView tmp 	= desertInstance.GetComponent<GenerateDesertView>();
+		GenerateDesertView desertView	= desertInstance.GetComponent<GenerateDesertView>();
 		
-		tmp.Model	= new GenerateDesertModel(_model, tmp);
-		tmp.Model.GenerateDesert();
+		desertView.Model	= new GenerateDesertModel(_model, desertView);
+		desertView.Model.GenerateDesert();
 	}
 	
 	public void LoadDesert()
 	{
 		desertInstance			= Instantiate(desertPrefab, Vector3.zero, Quaternion.identity) as GameObject;
-		GenerateDesertView tmp 	= desertInstance.GetComponent<GenerateDesertView>();
+		GenerateDesertView desertView	= desertInstance.GetComponent<GenerateDesertView>();
 		
-		tmp.Model	= new GenerateDesertModel(_model, tmp);
-		tmp.Model.LoadDesert();
+		desertView.Model	= new GenerateDesertModel(_model, desertView);
+		desertView.Model.LoadDesert();
 	}
 	
 	public void ResetOnDeportation()
