@@ -91,8 +91,8 @@ public class EventScreen : Interface {
 						SetButtonActive(newButton, currentEvent.outcomes[i].buttonText);
 						SetOutcome(newButton, currentEvent.outcomes[i]);
 
-						RectTransform newSize = newButton.GetComponent<RectTransform>();
-						newSize.localScale = Vector3.one;
+						RectTransform buttonRect = newButton.GetComponent<RectTransform>();
+						buttonRect.localScale = Vector3.one;
 
 						buttonList.Add(newButton);
 					}
@@ -104,13 +104,11 @@ public class EventScreen : Interface {
 		}
 	}
 	//-------------------------------------------------------------------------------------------------------
-	private GameObject InstantiateButton(int outcome, Quest myEvent){
-		if (myEvent.outcomes [outcome].outcomeCondition.eventCondition != BaseOutcome.EventState.NONE) {
-			GameObject newButton = Instantiate (buttonSpecial, buttonSpecial.transform.position, Quaternion.identity) as GameObject;
-			return newButton;
+	private GameObject InstantiateButton(int outcomeIndex, Quest myEvent){
+		if (myEvent.outcomes [outcomeIndex].outcomeCondition.eventCondition != BaseOutcome.EventState.NONE) {
+			return Instantiate (buttonSpecial, buttonSpecial.transform.position, Quaternion.identity) as GameObject;
 		} else {
-			GameObject newButton = Instantiate (buttonOption, buttonOption.transform.position, Quaternion.identity) as GameObject;
-			return newButton;
+			return Instantiate (buttonOption, buttonOption.transform.position, Quaternion.identity) as GameObject;
 		}
 	}
 	//-------------------------------------------------------------------------------------------------------
