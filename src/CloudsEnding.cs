@@ -27,7 +27,6 @@ public class CloudsEnding : GameStatusListenerMono
 
     public void FixedUpdate()
     {
-        Vector3 newPos = transform.position + movementVector;
-        transform.position = newPos;
+        transform.position += movementVector;
     }
 }

@@ -47,9 +47,9 @@ public class DeportationScreen : Interface {
 	{
 		skyBox.SetActive(false);
 		borderControl.SetActive(false);
-		foreach (GameObject tmpObject in backgrounds)
+		foreach (GameObject background in backgrounds)
 		{
-			tmpObject.SetActive(false);
+			background.SetActive(false);
 		}
 	}
 }

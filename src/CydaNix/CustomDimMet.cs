@@ -8,9 +8,9 @@ namespace CydaNix{
 	public struct CustomDimMet{
 		public string Key;
 		public int Index;
-		public CustomDimMet(string k, int i){
-			Key = k;
-			Index = i;
+		public CustomDimMet(string key, int index){
+			Key = key;
+			Index = index;
 		}
 	}	
 }
