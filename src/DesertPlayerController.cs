@@ -56,11 +56,11 @@ public class DesertPlayerController : DesertPlayerMovement
     public void SetPositionMouse()
     {
         //Raycast to updated position
-        Ray mainCam = Camera.main.ScreenPointToRay(Input.mousePosition);
+        Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
         RaycastHit hit;
         // The raycast reaches at most 300 units. Hits on UI are discarded below, before any
         // destination is set.
-        if (Physics.Raycast(mainCam, out hit, 300))
+        if (Physics.Raycast(ray, out hit, 300))
         {
             if (eventSystem.IsPointerOverGameObject())
             {
