@@ -66,13 +66,13 @@ public class GliderManagerView : MonoBehaviour
         SetObjectActive((int.Parse(toCheck[toCheck.Length - 1]) - 1), objectArray);
     }
 
-    private void SetObjectActive(int engineNumber, GameObject[] objectArray) 
+    private void SetObjectActive(int objectIndex, GameObject[] objectArray) 
     {
         foreach (GameObject obj in objectArray)
         {
             obj.SetActive(false);
         }
-        objectArray[engineNumber].SetActive(true);
+        objectArray[objectIndex].SetActive(true);
     }
 
     private void SetTutoiralMeshes(){

@@ -16,8 +16,8 @@ public class HealthManagerModel : IManager
 
     //sickness and fracture variables
     private bool _sick;
-    private bool _fractue;
-    private bool _isImune;
+    private bool _fracture;
+    private bool _isImmune;
 
     //StatsManager to communicate the death of a character
     private StatsManager statsManager;
@@ -56,7 +56,7 @@ public class HealthManagerModel : IManager
     //Status Checks
     public bool HasFracture
     {
-        get { return _fractue; }
+        get { return _fracture; }
     }
 
     public void SetFracture(bool fracture)
@@ -64,7 +64,7 @@ public class HealthManagerModel : IManager
         //fracture will only be changed if the model is human
         if (isHuman)
         {
-            _fractue = fracture;
+            _fracture = fracture;
 
             //Inform the View Mono in case this has to do visiual stuff
             if (FractureChangedEvent != null) FractureChangedEvent();
@@ -76,7 +76,7 @@ public class HealthManagerModel : IManager
 
     public void SetSickness(bool sickness)
     {
-        if (isHuman && !_isImune)
+        if (isHuman && !_isImmune)
         {
             if (sickness && sickness != _sick){
                 _sick = sickness;
@@ -97,7 +97,7 @@ public class HealthManagerModel : IManager
 
     public void NowImmune()
     {
-        _isImune = true;
+        _isImmune = true;
         _sick = false;
 
         //Beschreibung des Events ist dann Beendigung der Krankheit / bzw des möglichen impacts der krankheit
@@ -106,7 +106,7 @@ public class HealthManagerModel : IManager
 
     public bool IsImmune
     {
-        get { return _isImune; }
+        get { return _isImmune; }
     }
 
     public float MaxHealth {

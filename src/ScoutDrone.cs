@@ -67,7 +67,7 @@ public class ScoutDrone : DroneAStar
         {
             ggmm.RemoveCloud(targetCloud);
         }
-        CloudHarvest harvestManager = (CloudHarvest)targetCloud.transform.GetComponentInChildren<CloudHarvest>();
+        CloudHarvest harvestManager = targetCloud.transform.GetComponentInChildren<CloudHarvest>();
         List<KeyValuePair<int, Vector2>> particleIndexes = harvestManager.CloudParticles;
         particleIndexes.Sort((KeyValuePair<int, Vector2> p1, KeyValuePair<int, Vector2> p2) => {
             float distanceP1 = GetDistance(transform.position, targetCloud.transform.TransformPoint(targetCloud.ParticleAt(p1.Key).position));

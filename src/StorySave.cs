@@ -1,10 +1,10 @@
 using System;
 [Serializable]
 public class StorySave{
-	public StorySave(bool saveQuest, bool saveDecision, int saveId, int decisionNumber){
+	public StorySave(bool saveQuest, bool saveDecision, int questID, int decisionNumber){
 		SaveQuest = saveQuest;
 		SaveDecision = saveDecision;
-		QuestID = saveId;
+		QuestID = questID;
 		DecisionID = decisionNumber;
 	}
 	public bool SaveQuest{get; private set;}
