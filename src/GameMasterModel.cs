@@ -184,7 +184,7 @@ public class GameMasterModel : IGameMasterModel
         if(_gameState == GameStates.MAINMENU || _gameState == GameStates.TUTORIAL)
         {
             PlaythroughTime = 0;
-            playthroughKey = Time.time;
+            playthroughLastUpdate = Time.time;
             //Start the actual Game
             ChangeState(GameStates.INTRO);
         }
@@ -424,7 +424,7 @@ public class GameMasterModel : IGameMasterModel
             LoadDesert();
 
             PlaythroughTime = SaveFile.current.CurrentPlayTime;
-            playthroughKey = Time.time;
+            playthroughLastUpdate = Time.time;
 
             ChangeState(GameStates.MAP);
         }
@@ -515,8 +515,8 @@ public class GameMasterModel : IGameMasterModel
         {
             return;
         }
-        PlaythroughTime += Time.time - playthroughKey;
-        playthroughKey = Time.time;
+        PlaythroughTime += Time.time - playthroughLastUpdate;
+        playthroughLastUpdate = Time.time;
 
         if(!GameOverFlag)
         {
@@ -592,7 +592,7 @@ public class GameMasterModel : IGameMasterModel
     }
 
     public float PlaythroughTime { get; private set; }
-    float playthroughKey;
+    float playthroughLastUpdate;
 
     #endregion
 

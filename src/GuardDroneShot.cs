@@ -20,7 +20,7 @@ public class GuardDroneShot : MonoBehaviour
     {
         if(other.gameObject.tag == "Player")
         {
-            GetScripts.GetGameMasterView().Model.StatsManager.HealthGlider.ChangeCurrentHealth((-1));
+            GetScripts.GetGameMasterView().Model.StatsManager.HealthGlider.ChangeCurrentHealth(-1);
             AudioManagerModel.Current.Play(crashSounds[Random.Range(0, crashSounds.Length)], transform.position, AudioManagerModel.AudioType.SFX3D);
             GameObject particles = Instantiate(hitParticlesSmall, transform.position, Quaternion.identity) as GameObject;
             Destroy(particles, 3f);

@@ -30,7 +30,7 @@ public class HealthSlider : MonoBehaviour {
 		float healthBarSize = (_healthManager.MaxHealth*15f)+118f;
 
 		rectTransform.sizeDelta = new Vector2 (healthBarSize, rectTransform.sizeDelta.y);
-		slider.value = (1f/(float)_healthManager.MaxHealth)*(float)_healthManager.CurrentHealth;
+		slider.value = (1f/_healthManager.MaxHealth)*_healthManager.CurrentHealth;
 
 		if (percentText != null) {
 			percentText.text = Mathf.RoundToInt(_healthManager.CurrentHealth).ToString();

@@ -14,7 +14,7 @@ public class ParticleEffectsDesert : MonoBehaviour
 	
     private void InstantiateEffect(GameObject effect)
     {
-        GameObject o = Instantiate(effect, transform.position + Vector3.up * 3, Quaternion.identity) as GameObject;
-        o.transform.SetParent(transform);
+        GameObject effectInstance = Instantiate(effect, transform.position + Vector3.up * 3, Quaternion.identity) as GameObject;
+        effectInstance.transform.SetParent(transform);
     }
 }
