@@ -23,7 +23,7 @@ public class InventoryManager
     public void PrepareForGame()
     {
         InventorysIntoList();
-        SetMainInventoryRows(2);
+        AddMainInventoryRows(2);
     }
 
     public void Reset()
@@ -63,7 +63,7 @@ public class InventoryManager
         }
     }
 
-    public void SetMainInventoryRows(int rows)
+    public void AddMainInventoryRows(int rows)
     {
         inventoryRows += rows;
 

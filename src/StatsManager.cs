@@ -304,9 +304,9 @@ public class StatsManager : GameStatusListener
 
     private void ChangeInventorySpace(InventoryManager manager, Item item, bool newItem){
         if (newItem){
-            manager.SetMainInventoryRows(item.inventoryRows);
+            manager.AddMainInventoryRows(item.inventoryRows);
         }else{
-            manager.SetMainInventoryRows(-item.inventoryRows);
+            manager.AddMainInventoryRows(-item.inventoryRows);
         }
     }
 
