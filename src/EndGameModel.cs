@@ -45,9 +45,9 @@ public class EndGameModel
         //Tomas
         if(gliderMakesIt && gmm.QuestLog.ContainsDecision(110))
         {
-            int[] infGlider = new int[] { 8 };
-            var glider2 = new KeyValuePair<int, int[]>(9, infGlider);
-            result.Add(glider2);
+            int[] infTomas = new int[] { (int)InfluenceIcons.QUEST };
+            var outTomas = new KeyValuePair<int, int[]>(9, infTomas);
+            result.Add(outTomas);
             useTomas = true;
             ameliaBonus = 5;
         }
@@ -68,9 +68,9 @@ public class EndGameModel
         {
             if(CalculateGlove())
             {
-                int[] inf = new int[] { 8 };
-                var glider2 = new KeyValuePair<int, int[]>(10, inf);
-                result.Add(glider2);
+                int[] inf = new int[] { (int)InfluenceIcons.QUEST };
+                var outPatrol = new KeyValuePair<int, int[]>(10, inf);
+                result.Add(outPatrol);
                 usePatrol = true;
             }
         }

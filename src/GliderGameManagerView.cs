@@ -52,8 +52,7 @@ public class GliderGameManagerView : MonoBehaviour
 
     public List<CS_Cloud> GetCloudList() 
     {
-		List<CS_Cloud> cloudList = new List<CS_Cloud>(GetComponentsInChildren<CS_Cloud>());
-        return cloudList;
+        return new List<CS_Cloud>(GetComponentsInChildren<CS_Cloud>());
     }
 
     //calculates and gets the closest cloud from start position through sorting a cloudlist.
@@ -91,16 +90,16 @@ public class GliderGameManagerView : MonoBehaviour
     {
         for (int i = 0; i < scoutCount; i++)
         {
-            Transform toSpawnAt = CreateAtSpawner(spawners[UnityEngine.Random.Range(0, spawners.Length)], scoutPrefab);
-            ScoutDrone scout = toSpawnAt.GetComponent<ScoutDrone>();
+            Transform spawned = CreateAtSpawner(spawners[UnityEngine.Random.Range(0, spawners.Length)], scoutPrefab);
+            ScoutDrone scout = spawned.GetComponent<ScoutDrone>();
             scout.StartScout(_model);
         }
     }
 
     public void SpawnHarvester()
     {
-        Transform toSpawnAt = CreateAtSpawner(spawners[UnityEngine.Random.Range(0, spawners.Length)], harvesterPrefab);
-        HarvesterDrone harvester = toSpawnAt.GetComponent<HarvesterDrone>();
+        Transform spawned = CreateAtSpawner(spawners[UnityEngine.Random.Range(0, spawners.Length)], harvesterPrefab);
+        HarvesterDrone harvester = spawned.GetComponent<HarvesterDrone>();
         harvester.StartHarvester(_model);
     }
 

@@ -122,9 +122,7 @@ public static class JsonGetter {
     {
         Debug.LogWarning("Executing CheckServerLanguages");
 
-        string myUrl = languageUrl;
-
-        var www = new WWW(myUrl);
+        var www = new WWW(languageUrl);
         yield return www;
         if (!string.IsNullOrEmpty(www.error))
         {
