@@ -76,7 +76,7 @@ public class EndGameModel
         }
 
         //GameOver
-        Quest quest = gmm.QuestDatabase.QuestByID(88);
+        Quest quest = gmm.QuestDatabase.QuestByID(QuestDatabase.ENDING_QUEST);
         if (!gliderMakesIt || !ameliaMakesIt)
         {
             result.Add(new KeyValuePair<int,int[]>(6, null));

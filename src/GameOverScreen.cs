@@ -26,7 +26,7 @@ public class GameOverScreen : Interface {
 		base.Show ();
 
 		IGameMasterModel masterModel = GetScripts.GetGameMasterView ().Model;
-		Quest gameOverQuest = masterModel.QuestDatabase.QuestByID (88);
+		Quest gameOverQuest = masterModel.QuestDatabase.QuestByID (QuestDatabase.ENDING_QUEST);
 
 		switch (masterModel.GameOverCause) {
 		case GameMasterModel.GameOverReason.NONE:

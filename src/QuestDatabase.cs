@@ -11,7 +11,7 @@ using UnityEngine;
 
 public class QuestDatabase : GameStatusListener {
 
-	private const int ENDING_QUEST = 88;
+	public const int ENDING_QUEST = 88;
 	private const int STORY_POOL = 0;
 	private const int POI_POOL = 1;
 	private const int RE_POOL = 2;
