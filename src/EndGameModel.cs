@@ -171,9 +171,9 @@ public class EndGameModel
         health += gmm.StatsManager.HealthFrancisco.CurrentHealth;
         health += gmm.StatsManager.WaterManager.CurrentWater/10;
         health += CheckSicknessDisease(gmm.StatsManager.HealthFrancisco);
-        health += CheckEquipment(gmm.StatsManager.InventoryManager.FranicscoInventory);
+        health += CheckEquipment(gmm.StatsManager.InventoryManager.FranciscoInventory);
 
-        var inf = BasicCharacterIcons(gmm.StatsManager.HealthFrancisco, gmm.StatsManager.InventoryManager.FranicscoInventory);
+        var inf = BasicCharacterIcons(gmm.StatsManager.HealthFrancisco, gmm.StatsManager.InventoryManager.FranciscoInventory);
         inf.Add((int)InfluenceIcons.WATER);
 
         if (health >= 25)

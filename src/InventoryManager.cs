@@ -18,7 +18,7 @@ public class InventoryManager
     public Inventory GliderNetInventory { get; set; }
     public Inventory MainInventory { get; set; }
     public Inventory AmeliaInventory { get; set; }
-    public Inventory FranicscoInventory { get; set; }
+    public Inventory FranciscoInventory { get; set; }
 
     public void PrepareForGame()
     {
@@ -80,7 +80,7 @@ public class InventoryManager
     {
         inventoryList.Add(MainInventory);
         inventoryList.Add(AmeliaInventory);
-        inventoryList.Add(FranicscoInventory);
+        inventoryList.Add(FranciscoInventory);
 
         inventoryList.Add(GliderWingInventory);
         inventoryList.Add(GliderBodyInventory);

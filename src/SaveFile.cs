@@ -71,7 +71,7 @@ public class SaveFile {
 		InventoryManager inventories = stats.InventoryManager;
 		MainInventory = RecordInventory(inventories.MainInventory);
 		AmeliaInventory = RecordInventory(inventories.AmeliaInventory);
-		FranciscoInventory = RecordInventory(inventories.FranicscoInventory);
+		FranciscoInventory = RecordInventory(inventories.FranciscoInventory);
 		GliderWingInventory = RecordInventory(inventories.GliderWingInventory);
 		GliderBodyInventory = RecordInventory(inventories.GliderBodyInventory);
 		GliderNetInventory = RecordInventory(inventories.GliderNetInventory);

@@ -70,14 +70,14 @@ public class StatsManager : GameStatusListener
         _inventoryManager.GliderBodyInventory = TempGliderBodyInv;
         _inventoryManager.GliderNetInventory = TempGliderNetInv;
         _inventoryManager.AmeliaInventory = TempAmeliaInv;
-        _inventoryManager.FranicscoInventory = TempFranciscoInv;
+        _inventoryManager.FranciscoInventory = TempFranciscoInv;
     }
 
 
     public override void LoadGame(){
         base.LoadGame();
         _inventoryManager.AmeliaInventory.LoadInventory(SaveFile.current.AmeliaInventory);
-        _inventoryManager.FranicscoInventory.LoadInventory(SaveFile.current.FranciscoInventory);
+        _inventoryManager.FranciscoInventory.LoadInventory(SaveFile.current.FranciscoInventory);
         _inventoryManager.GliderBodyInventory.LoadInventory(SaveFile.current.GliderBodyInventory);
         _inventoryManager.GliderNetInventory.LoadInventory(SaveFile.current.GliderNetInventory);
         _inventoryManager.GliderWingInventory.LoadInventory(SaveFile.current.GliderWingInventory);

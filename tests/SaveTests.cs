@@ -51,7 +51,7 @@ public class SaveTests
 		var party = new List<string> { At(player.position), "turned " + player.eulerAngles.y.ToString("F2", CultureInfo.InvariantCulture), "water " + stats.WaterManager.CurrentWater + "/" + stats.WaterManager.MaxWater };
 		foreach (HealthManagerModel h in new[] { stats.HealthFrancisco, stats.HealthAmelia, stats.HealthGlider })
 			party.Add("health " + h.CurrentHealth + "/" + h.MaxHealth + " fracture " + h.HasFracture + " sick " + h.IsSick);
-		foreach (Inventory i in new[] { inv.MainInventory, inv.AmeliaInventory, inv.FranicscoInventory, inv.GliderWingInventory, inv.GliderBodyInventory, inv.GliderNetInventory })
+		foreach (Inventory i in new[] { inv.MainInventory, inv.AmeliaInventory, inv.FranciscoInventory, inv.GliderWingInventory, inv.GliderBodyInventory, inv.GliderNetInventory })
 			party.Add(i.inventoryType + ": " + string.Join(",", i.ItemsInInventory.Select(item => item.itemID)));
 		party.Add("log " + string.Join(",", s.Model.QuestLog.QuestList.Select(q => q.QuestID + "/" + q.DecisionID)));
 		GenerationManager generation = s.Model.GeneratManager;
