@@ -185,7 +185,6 @@ public class GuardDrone : DroneAStar
             RaycastHit hit;
             if (Physics.Raycast(ray.origin, ray.direction, out hit, rayLength))
             {
-                Vector3 hitPoint = hit.collider.transform.root.transform.position;
                 lineRenderer.SetPosition(1, hit.point);
             }
             else

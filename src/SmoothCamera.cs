@@ -56,7 +56,6 @@ public class SmoothCamera : MonoBehaviour
             currentDistance = Mathf.Min(currentDistance + distanceDamping * 0.5f, maxDistance);
         }
 
-        Vector3 targetPosition = target.TransformPoint(0, 0, targetLead) + new Vector3(0, currentDistance, currentLead);
         Vector3 myPosition = target.TransformPoint(0, 0, targetLead) + new Vector3(0, currentDistance, currentLead);
 
         transform.position = myPosition;
