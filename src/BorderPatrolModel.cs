@@ -34,7 +34,7 @@ public class BorderPatrolModel {
 
 	public Vector3 CalculateNextTarget() {	
 		hashNumber++;
-		uint hash = gmm.GeneratManager.ReturnHash(hashNumber);
+		uint hash = gmm.GenerationManager.ReturnHash(hashNumber);
 
 		//X-Koordinaten
 		float borderDistance = borders.Value.x-borders.Key.x;
@@ -44,7 +44,7 @@ public class BorderPatrolModel {
 		distanceX = distanceX + borders.Key.x;
 
 		hashNumber++;
-		hash = gmm.GeneratManager.ReturnHash(hashNumber);
+		hash = gmm.GenerationManager.ReturnHash(hashNumber);
 
 		//Y-Koordinaten
 		borderDistance = borders.Value.y-borders.Key.y;

@@ -42,7 +42,7 @@ public class CityManagerModel {
 		// The hash picks the first exit's type and the next exits follow in enum order, so up to
 		// three exits offer different deserts. Input 300+n is used by no other city call (the shop
 		// takes 155 to 174).
-		int first = (int)(gmm.GeneratManager.ReturnHash(300 + desertNumber) % (uint)typeCount);
+		int first = (int)(gmm.GenerationManager.ReturnHash(300 + desertNumber) % (uint)typeCount);
 		for(int i = 0; i < desertExits.Length; i++) {
 			desertExits[i] = (GenerationManager.DesertType)((first + i) % typeCount);
 		}

@@ -16,7 +16,7 @@ public class CityTrigger : MonoBehaviour {
 			
 			if(gmm.GameState == GameMasterModel.GameStates.MAP) {
 
-				if(gmm.GeneratManager.CurrentDesertNumber < 5)
+				if(gmm.GenerationManager.CurrentDesertNumber < 5)
 				{
 					gmm.StartCity();
 				}

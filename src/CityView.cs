@@ -195,7 +195,7 @@ public class CityView : Interface {
 		for(var i = 0; i < 4; i++)
 		{
 			//The desert number is used as an extra seed to make sure we does not generate the same amount of items per city.
-			var hash = gameMasterModel.GeneratManager.ReturnHash(155 + 4 * (desertNumber - 1) + i);
+			var hash = gameMasterModel.GenerationManager.ReturnHash(155 + 4 * (desertNumber - 1) + i);
 			// Scales hash % 1000 (0 to 999) onto item IDs starting at 1; with 21 items in the
 			// database and hash % 1000 = 500, the ID is round(20 / 1000 * 500) + 1 = 11.
 			var toAdd = Mathf.RoundToInt((gameMasterModel.ItemDataBase.ItemList.Count -1) / 1000f * (hash % 1000u))+1;
@@ -276,7 +276,7 @@ public class CityView : Interface {
 			}
 			desertObjects[0].SetActive(true);
 			// The desert type enum is used directly as an index into desertSprites.
-			desertImages[0].sprite = desertSprites[(int)gameMasterModel.GeneratManager.CurrentDesertType];
+			desertImages[0].sprite = desertSprites[(int)gameMasterModel.GenerationManager.CurrentDesertType];
 
 		}else{
 			for(int i = 0; i < desertImages.Length; i++)
@@ -655,7 +655,7 @@ public class CityView : Interface {
 	{
 		//Sets the desert point as the child of the approriate desert ring and sets it's gameobject in
 		//the middle of that parent.
-		desertPoint.SetParent(desertRings[gameMasterModel.GeneratManager.CurrentDesertNumber - 1]);
+		desertPoint.SetParent(desertRings[gameMasterModel.GenerationManager.CurrentDesertNumber - 1]);
 		desertPoint.localPosition = Vector3.zero;
 	}
 	

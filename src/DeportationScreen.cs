@@ -39,7 +39,7 @@ public class DeportationScreen : Interface {
 		skyBox.SetActive(true);
 		// The desert type enum indexes backgrounds directly, so the array needs one entry per type
 		// in enum order.
-		backgrounds[(int)gameMasterModel.GeneratManager.CurrentDesertType].SetActive(true);
+		backgrounds[(int)gameMasterModel.GenerationManager.CurrentDesertType].SetActive(true);
 
 	}
 

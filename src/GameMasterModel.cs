@@ -27,7 +27,7 @@ public class GameMasterModel : IGameMasterModel
     #endregion
 
     #region properties
-    public GenerationManager GeneratManager { get; private set; }
+    public GenerationManager GenerationManager { get; private set; }
     public Questlog QuestLog { get; private set; }
     public CityManagerModel CityManager { get; private set; }
     public bool IsTutorial { get; private set; }
@@ -76,7 +76,7 @@ public class GameMasterModel : IGameMasterModel
 
     public void SetUpGame()
     {
-        GeneratManager = new GenerationManager(this);
+        GenerationManager = new GenerationManager(this);
         CreateItemDataBase();
         CreateQuestDatabase();
 
@@ -240,8 +240,8 @@ public class GameMasterModel : IGameMasterModel
             }
             else
             {
-                GeneratManager.CurrentDesertType = desertType;
-                GeneratManager.CurrentDesertNumber++;
+                GenerationManager.CurrentDesertType = desertType;
+                GenerationManager.CurrentDesertNumber++;
                 CreateDesert();
             }
 
@@ -365,7 +365,7 @@ public class GameMasterModel : IGameMasterModel
 
     private void SendGameOverLog(GameOverReason cause)
     {
-        CydaNix.AnalyticsCommon.GUAGameOver(cause, GeneratManager.CurrentDesertNumber, (long)PlaythroughTime);
+        CydaNix.AnalyticsCommon.GUAGameOver(cause, GenerationManager.CurrentDesertNumber, (long)PlaythroughTime);
     }
     /**Player wins.*/
     public void StartEnd()
@@ -390,7 +390,7 @@ public class GameMasterModel : IGameMasterModel
 
     public void StartCity()
     {
-        if(GeneratManager.CurrentDesertNumber >= 5 && _gameState != GameStates.DEPORTATION)
+        if(GenerationManager.CurrentDesertNumber >= 5 && _gameState != GameStates.DEPORTATION)
         {
             return;
         }
@@ -399,12 +399,12 @@ public class GameMasterModel : IGameMasterModel
         {
             if(_gameState == GameStates.MAP)
             {
-                CityManager.PrepareCity(GeneratManager.CurrentDesertNumber);
+                CityManager.PrepareCity(GenerationManager.CurrentDesertNumber);
             }
             else
             {
                 view.ActivateDesert();
-                CityManager.LoadCity(GeneratManager.CurrentDesertNumber);
+                CityManager.LoadCity(GenerationManager.CurrentDesertNumber);
             }
             ChangeState(GameStates.CITY);
         }

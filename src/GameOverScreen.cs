@@ -58,7 +58,7 @@ public class GameOverScreen : Interface {
 		HideAllBackgrounds ();
 
 		skyBox.SetActive (true);
-		backgrounds [(int)gameMasterModel.GeneratManager.CurrentDesertType].SetActive (true);
+		backgrounds [(int)gameMasterModel.GenerationManager.CurrentDesertType].SetActive (true);
 	}
 	//-------------------------------------------------------------------------------------------------------
 	private void HideAllBackgrounds(){

@@ -50,7 +50,7 @@ public class GenerateDesertModel
 
 	public void GenerateDesert()
 	{
-		int desertNumber = gmm.GeneratManager.CurrentDesertNumber;
+		int desertNumber = gmm.GenerationManager.CurrentDesertNumber;
 
 		CreatePlates();
 		// The camera moves to the player first, since harvesters and patrols are placed out of its view.
@@ -142,12 +142,12 @@ public class GenerateDesertModel
 
 	private void CreatePlates()
 	{
-		int desertNumber = gmm.GeneratManager.CurrentDesertNumber;
-		GenerationManager.DesertType desertType = gmm.GeneratManager.CurrentDesertType;
+		int desertNumber = gmm.GenerationManager.CurrentDesertNumber;
+		GenerationManager.DesertType desertType = gmm.GenerationManager.CurrentDesertType;
 
 		for (int i = 0; i < NumOfPlates; i++)
 		{
-			uint hash = gmm.GeneratManager.ReturnHash(HashBase + i);
+			uint hash = gmm.GenerationManager.ReturnHash(HashBase + i);
 			view.CreateDesertPlates((int)(hash % (uint)view.PlatePrefabLenght), i, desertType, desertNumber);
 		}
 
@@ -203,7 +203,7 @@ public class GenerateDesertModel
 	{
 		get
 		{
-			uint hash = gmm.GeneratManager.ReturnHash(HashBase + 100);
+			uint hash = gmm.GenerationManager.ReturnHash(HashBase + 100);
 			float x = hash % 2 == 0 ? 1f : -1f;
 			float z = (hash / 2 % 1000) / 1000f - 0.5f;
 
@@ -216,7 +216,7 @@ public class GenerateDesertModel
 	/// </summary>
 	private int NumOfPlates
 	{
-		get { return 2 + gmm.GeneratManager.CurrentDesertNumber; }
+		get { return 2 + gmm.GenerationManager.CurrentDesertNumber; }
 	}
 
 	/// <summary>
@@ -224,13 +224,13 @@ public class GenerateDesertModel
 	/// </summary>
 	private int HashBase
 	{
-		get { return 10000 * gmm.GeneratManager.CurrentDesertNumber; }
+		get { return 10000 * gmm.GenerationManager.CurrentDesertNumber; }
 	}
 
 	private uint NextHash()
 	{
 		hashCounter++;
-		return gmm.GeneratManager.ReturnHash(hashCounter);
+		return gmm.GenerationManager.ReturnHash(hashCounter);
 	}
 
 	private float NextFraction()

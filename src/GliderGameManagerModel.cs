@@ -28,7 +28,7 @@ public class GliderGameManagerModel : GameStatusListener
         {
             if (!setupDone)
             {
-                _view.Setup((int)gameMasterModel.GeneratManager.CurrentDesertType);
+                _view.Setup((int)gameMasterModel.GenerationManager.CurrentDesertType);
                 _view.StartSpawning();
                 _view.SetRandomObstacles(gameMasterModel.IsTutorial);
                 setupDone = true;
@@ -94,8 +94,8 @@ public class GliderGameManagerModel : GameStatusListener
     public bool ActivateRandomObstacle()
     {
         rngCounter++;
-        uint rng = gameMasterModel.GeneratManager.ReturnHash(rngCounter);
-        if ((rng % 100) <= gameMasterModel.GeneratManager.CurrentDesertNumber * 10 && gameMasterModel.GeneratManager != null && gameMasterModel.GeneratManager.CurrentDesertNumber > 1)
+        uint rng = gameMasterModel.GenerationManager.ReturnHash(rngCounter);
+        if ((rng % 100) <= gameMasterModel.GenerationManager.CurrentDesertNumber * 10 && gameMasterModel.GenerationManager != null && gameMasterModel.GenerationManager.CurrentDesertNumber > 1)
         {
             return true;
         }

@@ -30,7 +30,7 @@ public class HiddenItem : GameStatusListenerMono{
 	public void Awake() {
 		SetupGameStatusListener(GetScripts.GetGameMasterModel());
 		if(hashCounter == 0) {
-			hashCounter = gameMasterModel.GeneratManager.CurrentDesertNumber*10;
+			hashCounter = gameMasterModel.GenerationManager.CurrentDesertNumber*10;
 		}
 	}
 	
@@ -74,12 +74,12 @@ public class HiddenItem : GameStatusListenerMono{
 		
 		int amount = 1;
 		// The range is inclusive: desert 2 pools items of value 0 to 4.
-		for (int i = 0; i <= gameMasterModel.GeneratManager.CurrentDesertNumber*2; i++) {
+		for (int i = 0; i <= gameMasterModel.GenerationManager.CurrentDesertNumber*2; i++) {
 			possibleItems.AddRange(gameMasterModel.ItemDataBase.ItemsByValue(i));
 		}
 
 		// This flips one hash coin per desert level. Desert 2 gives 1 to 3 items before the clamp.
-		for (int i = 0; i < gameMasterModel.GeneratManager.CurrentDesertNumber; i++) {
+		for (int i = 0; i < gameMasterModel.GenerationManager.CurrentDesertNumber; i++) {
 			if(GetHash()%2 == 0) {
 				amount++;
 			}	
@@ -99,7 +99,7 @@ public class HiddenItem : GameStatusListenerMono{
 
 			// The budget is desert number × 20 water, so desert 2 allows 40. At desert 0 only
 			// items worth 0 fit.
-			if (allItemValue + possibleItems[randomPick].waterWorth <= gameMasterModel.GeneratManager.CurrentDesertNumber *20f) //checks if the current item and all other items that will be added won't be more than currDesert * waterFilledPerDesert
+			if (allItemValue + possibleItems[randomPick].waterWorth <= gameMasterModel.GenerationManager.CurrentDesertNumber *20f) //checks if the current item and all other items that will be added won't be more than currDesert * waterFilledPerDesert
 			{
 				allItemValue += possibleItems[randomPick].waterWorth;
 				itemList.Add(possibleItems[randomPick].itemID);
@@ -121,7 +121,7 @@ public class HiddenItem : GameStatusListenerMono{
 
 	private uint GetHash() {
 		hashCounter++;
-		return gameMasterModel.GeneratManager.ReturnHash(hashCounter);
+		return gameMasterModel.GenerationManager.ReturnHash(hashCounter);
 	}
 
     private IEnumerator currentActivation;

@@ -14,7 +14,7 @@ public interface IGameMasterModel {
 
 	GameMasterModel.GameStates GameState { get; }
 	bool CanSwitchState { get; }
-	GenerationManager GeneratManager { get; }
+	GenerationManager GenerationManager { get; }
 	StatsManager StatsManager { get; }
 	ItemDatabase ItemDataBase { get; }
 	QuestDatabase QuestDatabase { get; }

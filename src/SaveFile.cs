@@ -83,9 +83,9 @@ public class SaveFile {
 		FractureSickFrancisco = new KeyValuePair<bool, bool>(stats.HealthFrancisco.HasFracture, stats.HealthFrancisco.IsSick);
 		FractureSickAmelia = new KeyValuePair<bool, bool>(stats.HealthAmelia.HasFracture, stats.HealthAmelia.IsSick);
 
-		Seed = gmm.GeneratManager.Seed;
-		DesertNumber = gmm.GeneratManager.CurrentDesertNumber;
-		DesertType = (int)gmm.GeneratManager.CurrentDesertType;
+		Seed = gmm.GenerationManager.Seed;
+		DesertNumber = gmm.GenerationManager.CurrentDesertNumber;
+		DesertType = (int)gmm.GenerationManager.CurrentDesertType;
 		UsedQuests = new List<int>(gmm.QuestDatabase.UsedQuests);
 		PendingSequels = new List<int>(gmm.QuestDatabase.PendingSequels);
 

@@ -53,7 +53,7 @@ public class WaterManagerView : GameStatusListenerMono {
     }
 
     public void UpdateWaterUse() {
-        waterUse = gameMasterModel.GeneratManager.CurrentWaterWastage();
+        waterUse = gameMasterModel.GenerationManager.CurrentWaterWastage();
 
         //Is walking 
         if (_isWalking){

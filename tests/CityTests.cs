@@ -41,9 +41,9 @@ public class CityTests
 		using (var s = new Scene())
 		{
 			s.NewGame();
-			WalkTo(s, "Desert(Clone)/EndPlate" + (int)s.Model.GeneratManager.CurrentDesertType + "(Clone)/City", States.CITY);
+			WalkTo(s, "Desert(Clone)/EndPlate" + (int)s.Model.GenerationManager.CurrentDesertType + "(Clone)/City", States.CITY);
 			Assert.True(ScriptPlayer.Find(City + "MainPanel").activeSelf);
-			Assert.Equal(1, s.Model.GeneratManager.CurrentDesertNumber);
+			Assert.Equal(1, s.Model.GenerationManager.CurrentDesertNumber);
 			CityView view = View();
 			// Four items from the hash and the base items; the exchanges are empty.
 			Assert.Equal(4 + ValueSettings.SHOP_BASE_ITEMS.Length, view.shopInventory.ItemsInInventory.Count);
@@ -167,9 +167,9 @@ public class CityTests
 			NewCity(s);
 			s.Play("click Canvas/CityView ButtonCityExits", "click Canvas/CityView ButtonDesert 1", "wait 2");
 			Assert.Equal(States.MAP, s.Model.GameState);
-			Assert.Equal(2, s.Model.GeneratManager.CurrentDesertNumber);
+			Assert.Equal(2, s.Model.GenerationManager.CurrentDesertNumber);
 			GenerationManager.DesertType type = s.Model.CityManager.desertExits[1];
-			Assert.Equal(type, s.Model.GeneratManager.CurrentDesertType);
+			Assert.Equal(type, s.Model.GenerationManager.CurrentDesertType);
 			ScriptPlayer.Find("Desert(Clone)/EndPlate" + (int)type + "(Clone)/City");
 		}
 	}
@@ -249,7 +249,7 @@ public class CityTests
 			clouds.ForEach(c => c.SetActive(true));
 			s.Play("click Canvas/CityView ButtonCityExits", "click Canvas/CityView ButtonDesert 0", "wait 2");
 			Assert.Equal(States.MAP, s.Model.GameState);
-			Assert.Equal(2, s.Model.GeneratManager.CurrentDesertNumber);
+			Assert.Equal(2, s.Model.GenerationManager.CurrentDesertNumber);
 			Assert.Equal(ValueSettings.PLAYER_START_POSITION, ScriptPlayer.Find("Desert(Clone)/Player").transform.position);
 			GameObject[] now = GameObject.FindGameObjectsWithTag("Cloud");
 			Assert.NotEmpty(now);

@@ -39,7 +39,7 @@ public class DesertTests
 		using (var scene = new Scene())
 		{
 			scene.NewGame();
-			Assert.Equal(1, scene.Model.GeneratManager.CurrentDesertNumber);
+			Assert.Equal(1, scene.Model.GenerationManager.CurrentDesertNumber);
 			Assert.Empty(Children("MapHarvester"));
 			// Rocks as wide as a plate and 30 deep: every spot that ignored them would land on one.
 			GenerateDesertView template = GetScripts.GetGameMasterView().desertPrefab.GetComponent<GenerateDesertView>();
@@ -58,7 +58,7 @@ public class DesertTests
 			Vector2 far = View.Model.MapBorders.Value;
 			Assert.False(GeometryUtility.TestPlanesAABB(planes, new Bounds(new Vector3(far.x, 0f, far.y), Vector3.one)));
 
-			Assert.Equal(2, scene.Model.GeneratManager.CurrentDesertNumber);
+			Assert.Equal(2, scene.Model.GenerationManager.CurrentDesertNumber);
 			int plates = 4;
 			var tiles = Children("SavannaPlate").Concat(Children("SandPlate")).Concat(Children("MountainPlate"))
 				.Select(t => t.position.x).OrderBy(x => x);
@@ -209,7 +209,7 @@ public class DesertTests
 		using (var scene = new Scene())
 		{
 			scene.NewGame();
-			GenerationManager generation = scene.Model.GeneratManager;
+			GenerationManager generation = scene.Model.GenerationManager;
 			uint[] hashes = Enumerable.Range(0, 5).Select(generation.ReturnHash).ToArray();
 			Assert.Equal(hashes, Enumerable.Range(0, 5).Select(generation.ReturnHash));
 

@@ -23,7 +23,7 @@ public class EndingTests
 	{
 		Assert.Equal(States.GAMEOVER, s.Model.GameState);
 		Assert.Equal(LocalizationManager.GetText(textKey), Text("Canvas/GameOverScreen/Text"));
-		Assert.True(Active("Backgrounds/GameOverBackground" + (int)s.Model.GeneratManager.CurrentDesertType));
+		Assert.True(Active("Backgrounds/GameOverBackground" + (int)s.Model.GenerationManager.CurrentDesertType));
 		s.Play("click Canvas/GameOverScreen ButtonGoToMainMenu", "wait 2");
 		StoryToMainMenu(s, story);
 	}
@@ -101,7 +101,7 @@ public class EndingTests
 			s.NewGame();
 			for (int i = 0; i < 4; i++)
 				s.Play("key C", "wait 1", "click Canvas/CityView ButtonCityExits", "click Canvas/CityView ButtonDesert 1", "wait 2");
-			Assert.Equal(5, s.Model.GeneratManager.CurrentDesertNumber);
+			Assert.Equal(5, s.Model.GenerationManager.CurrentDesertNumber);
 			// Tomas was taken along; Francisco has a passport and a visa.
 			s.Model.QuestLog.AddQuest(true, true, 11, 110);
 			Stats(s).InventoryManager.MainInventory.addItemToInventory(48);

@@ -42,8 +42,8 @@ public class FlowTests
 			Assert.Equal(0f, FaderAlpha());
 			Assert.Equal(States.MAP, scene.Model.GameState);
 			Assert.NotNull(GameObject.Find("Desert(Clone)"));
-			Assert.Equal(1, scene.Model.GeneratManager.CurrentDesertNumber);
-			Assert.Equal(GenerationManager.DesertType.SANDDESERT, scene.Model.GeneratManager.CurrentDesertType);
+			Assert.Equal(1, scene.Model.GenerationManager.CurrentDesertNumber);
+			Assert.Equal(GenerationManager.DesertType.SANDDESERT, scene.Model.GenerationManager.CurrentDesertType);
 
 			foreach (string state in new[] { "SPLASH", "MAINMENU", "INTRO", "MAP" })
 				Assert.Contains("[GA] screen name=" + state + "\n", log.ToString());

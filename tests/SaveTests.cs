@@ -54,7 +54,7 @@ public class SaveTests
 		foreach (Inventory i in new[] { inv.MainInventory, inv.AmeliaInventory, inv.FranciscoInventory, inv.GliderWingInventory, inv.GliderBodyInventory, inv.GliderNetInventory })
 			party.Add(i.inventoryType + ": " + string.Join(",", i.ItemsInInventory.Select(item => item.itemID)));
 		party.Add("log " + string.Join(",", s.Model.QuestLog.QuestList.Select(q => q.QuestID + "/" + q.DecisionID)));
-		GenerationManager generation = s.Model.GeneratManager;
+		GenerationManager generation = s.Model.GenerationManager;
 		party.Add(generation.CurrentDesertType + " " + generation.CurrentDesertNumber + " " + generation.ReturnHash(1));
 		return party;
 	}
@@ -106,7 +106,7 @@ public class SaveTests
 
 			// Back to the menu and on again in the same program: nothing is doubled.
 			s.Play("wait 1", "click Canvas/DesertUI Pause", "wait 1", "model StartMainMenu", "wait 1");
-			Assert.Equal(0, s.Model.GeneratManager.CurrentDesertNumber);
+			Assert.Equal(0, s.Model.GenerationManager.CurrentDesertNumber);
 			s.Play("model ContinueGame");
 			Assert.Equal(map, Map());
 			Assert.Equal(party, Party(s));
@@ -133,7 +133,7 @@ public class SaveTests
 			Restart(s);
 			s.Play("model ContinueGame");
 			Assert.Equal(map, Map());
-			Assert.Equal(2, s.Model.GeneratManager.CurrentDesertNumber);
+			Assert.Equal(2, s.Model.GenerationManager.CurrentDesertNumber);
 
 			s.Play("wait 1", "model StartDeportation", "wait 1", "click Canvas/DeportationScreen ButtonDeportation", "wait 2");
 			Assert.Equal(States.CITY, s.Model.GameState);
