@@ -40,7 +40,7 @@ public class GliderManagerView : MonoBehaviour
     public void SetMesh()
     {
         if (gmm.IsTutorial) {
-            SetTutoiralMeshes();
+            SetTutorialMeshes();
             return;
         }
         if (im.GliderBodyInventory.ItemsInInventory.Count > 0)
@@ -75,7 +75,7 @@ public class GliderManagerView : MonoBehaviour
         objectArray[objectIndex].SetActive(true);
     }
 
-    private void SetTutoiralMeshes(){
+    private void SetTutorialMeshes(){
         SetObjectActive(0, engineObjects);
         SetObjectActive(0, wingObjects);
         if (vesselObjects.Length > 0) {

@@ -237,7 +237,7 @@ public class StatsManager : GameStatusListener
         //Not while Reset empties the inventories: the desert's player would ask HasFracture of no health managers
         if (item.speedImpact != 0.0f && SpeedChanged != null && _healthAmelia != null){
             if (newItem){
-                SpeedChanged(this, new FloatEventArgs(item.speedImpact)); ;
+                SpeedChanged(this, new FloatEventArgs(item.speedImpact));
             }else{
                 SpeedChanged(this, new FloatEventArgs(-item.speedImpact));
             }
