@@ -148,7 +148,7 @@ public class GenerateDesertModel
 		for (int i = 0; i < NumOfPlates; i++)
 		{
 			uint hash = gmm.GenerationManager.ReturnHash(HashBase + i);
-			view.CreateDesertPlates((int)(hash % (uint)view.PlatePrefabLenght), i, desertType, desertNumber);
+			view.CreateDesertPlates((int)(hash % (uint)view.PlatePrefabLength), i, desertType, desertNumber);
 		}
 
 		view.PlaceEndPlate(NumOfPlates);

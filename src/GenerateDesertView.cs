@@ -301,7 +301,7 @@ public class GenerateDesertView : MonoBehaviour
         return true;
     }
 
-    public int PlatePrefabLenght
+    public int PlatePrefabLength
     {
         // Counts the sand desert tile prefabs.
         get { return desertPrefabs.Length; }
